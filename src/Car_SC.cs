@@ -1515,14 +1515,14 @@ public class Car_SC : State_Controller
 	
 	public void MSG_LowerEngine() {
 		_audioM.SetVolume(Car_Sounds.ENGINE1, 0.1f);
-		_audioM.SetVolume(Car_Sounds.NOS, 0.1f);
+		_audioM.SetVolume((int)SOUND_CHANNEL.NOS, 0.1f);
 		_audioM.SetVolume(Car_Sounds.SKIDS, 0);
 		_audioM.SetVolume(Car_Sounds.OFFROAD, 0);
 	}
 	
 	public void MSG_VolumeSound () {
 		_audioM.SetVolume(Car_Sounds.ENGINE1, Player.SaveGame.Options.Sfx * Sounds.EngineRun.Volume);
-		_audioM.SetVolume(Car_Sounds.NOS, Player.SaveGame.Options.Sfx * Sounds.NOS.Volume);
+		_audioM.SetVolume((int)SOUND_CHANNEL.NOS, Player.SaveGame.Options.Sfx * Sounds.NOS.Volume);
 		_audioM.SetVolume(Car_Sounds.SKIDS, Player.SaveGame.Options.Sfx * Sounds.Skids.Volume);
 		_audioM.SetVolume(Car_Sounds.OFFROAD, Player.SaveGame.Options.Sfx * Sounds.Offroad.Volume);
 	}

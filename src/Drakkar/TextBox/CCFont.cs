@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Drakkar.TextBox
+{
+	/// <summary>
+	/// A bitmap font asset for CCText.
+	/// </summary>
+	public class CCFont : ScriptableObject
+	{
+	}
+}
