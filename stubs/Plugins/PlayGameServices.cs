@@ -22,7 +22,7 @@ public class PlayGameServices
 	/// <summary>What getLocalPlayerInfo answers; a test may give the local player a name.</summary>
 	public static GPGPlayerInfo localPlayer = new GPGPlayerInfo();
 	public static readonly List<string> unlockedAchievements = new List<string>();
-	public static readonly List<string> shownLeaderboards = new List<string>();
+	public static int leaderboardsShown;
 	public static GPGToastPlacement toastPlacement;
 
 	public static bool isSignedIn() { return false; }
@@ -35,7 +35,7 @@ public class PlayGameServices
 
 	public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { unlockedAchievements.Add(achievementId); }
 
-	public static void showLeaderboard(string leaderboardId) { shownLeaderboards.Add(leaderboardId); }
+	public static void showLeaderboards() { leaderboardsShown++; }
 }
 
 public class GPGManager
