@@ -15,45 +15,48 @@ public class ResourcesList : ScriptableObject
 	public Prop_Def[] Props;
 	public Boss_Def[] Bosses;
 	public string[] FoeNames;
+	public float SkillStep;
+	public int[] SkillCosts;
 
 	public static void Load()
 	{
-		throw new NotImplementedException();
+		if (instance == null)
+			instance = Resources.Load<ResourcesList>("ResourcesList");
 	}
 
 	public static GameObject LoadCarModel(int carType, int model)
 	{
-		throw new NotImplementedException();
+		return Resources.Load<GameObject>(instance.CarTypes[carType].Models[model]);
 	}
 
 	public static Texture LoadSkin(int carType, int skin)
 	{
-		throw new NotImplementedException();
+		return Resources.Load<Texture>(instance.CarTypes[carType].Skins[skin]);
 	}
 
 	public static GameObject LoadWheels(int carType, int wheelSet)
 	{
-		throw new NotImplementedException();
+		return Resources.Load<GameObject>(instance.CarTypes[carType].WheelSets[wheelSet]);
 	}
 
 	public static GameObject LoadProp(int prop)
 	{
-		throw new NotImplementedException();
+		return Resources.Load<GameObject>(instance.Props[prop].Name);
 	}
 
 	public static string PickFoeName()
 	{
-		throw new NotImplementedException();
+		return instance.FoeNames[UnityEngine.Random.Range(0, instance.FoeNames.Length)];
 	}
 
 	public static string GetMapNameFromTrack(int level)
 	{
-		throw new NotImplementedException();
+		return instance.Tracks[level].Map;
 	}
 
 	public static TrackDescriptor LoadTrackDescriptor(int level)
 	{
-		throw new NotImplementedException();
+		return Resources.Load<TrackDescriptor>("Tracks/" + instance.Tracks[level].Descriptor);
 	}
 }
 
@@ -73,6 +76,10 @@ public class CarType_Def
 	public string[] Models;
 	public string[] Skins;
 	public string[] WheelSets;
+	/// <summary>
+	/// The models locked in a new game.
+	/// </summary>
+	public int[] Locked;
 }
 
 [Serializable]

@@ -73,6 +73,7 @@ public class FrameworkTests
 	{
 		Engine.Reset();
 		DrakkarConsole.Clear();
+		DrakkarConsole.visibleLine = 0;
 		DrakkarConsole.Show();
 		DrakkarConsole.Log("a");
 		DrakkarConsole.Log("b");

@@ -188,7 +188,7 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
-	/// <summary>Keeps its values in a file (FilePath), so a save outlives the run.</summary>
+	/// <summary>Keeps its values in a file (FilePath), written by Save, so a save outlives the run.</summary>
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> values;
@@ -234,12 +234,12 @@ namespace UnityEngine
 			File.WriteAllLines(FilePath, lines);
 		}
 
-		static void Set(string key, string value) { Values[key] = value; Save(); }
+		static void Set(string key, string value) { Values[key] = value; }
 		static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void DeleteKey(string key) { Values.Remove(key); }
+		public static void DeleteAll() { Values.Clear(); }
 
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
