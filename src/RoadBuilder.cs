@@ -640,6 +640,41 @@ public class RoadBuilder : MonoBehaviour
 	
 	public void SaveTrack()
 	{
+		if(SaveAsDescriptor==String.Empty) return;
+		TrackDescriptor d=ScriptableObject.CreateInstance(typeof(TrackDescriptor)) as TrackDescriptor;
+		d.RoadLength=Path.Length;
+		d.Chunks=recordedChunks.ToArray();
+		d.OuterProps=recordedOuterProps.ToArray();
+		d.MiddleProps=recordedMiddleProps.ToArray();
+		d.InnerProps=recordedInnerProps.ToArray();
+		d.TrackProps=recordedTrackProps.ToArray();
+		d.Obstacles=recordedObstacles.ToArray();
+		d.PathBounds=PathBounds;
+		// The nodes seen from above, in whole units; TrackIconGenerator centres the icon vertically
+		// on 1600, so the points are moved there.
+		d.MiniPath=new Vector2[Path.NodesNum];
+		for(int n=0;n<Path.NodesNum;n++)
+			d.MiniPath[n]=new Vector2(Mathf.Round(Path.Nodes[n].point.x),Mathf.Round(Path.Nodes[n].point.z-PathBounds.center.z+1600));
+		FogManager fog=this.GetComponent(typeof(FogManager)) as FogManager;
+		d.FogSettings=new Fog_Settings();
+		d.FogSettings.FogColor=fog.FogColor;
+		d.FogSettings.FogScale=fog.FogScale;
+		d.FogSettings.FogOffset=fog.FogOffset;
+		d.FogSettings.Ambient=fog.Ambient;
+		d.FogSettings.FloorLight=fog.FloorLight;
+		d.FogSettings.CloudsMin=fog.CloudsMinInfluence;
+		d.FogSettings.CloudsMax=fog.CloudsMaxInfluence;
+		d.FogSettings.EnvMap=fog.EnvMap;
+		d.SkyboxFile=SkyboxSettings.SkyboxFile;
+		Light l=GameObject.FindWithTag("Main Light").light;
+		d.LightDirection=l.transform.eulerAngles;
+		d.LightColor=l.color;
+		d.LightIntensity=l.intensity;
+		d.Bonus_MinChunk=BonusSettings.MinChunkNumber;
+		d.Bonus_MaxChunk=BonusSettings.MaxChunkNumber;
+		d.Bonus_MinPerChunk=BonusSettings.MinBonusesPerChunk;
+		d.Bonus_MaxPerChunk=BonusSettings.MaxBonusesPerChunk;
+		UnityEditor.AssetDatabase.CreateAsset(d,"Assets/Resources/Tracks/"+SaveAsDescriptor+".asset");
 	}
 	
 	public void LoadSkybox()

@@ -150,6 +150,7 @@ namespace UnityEngine
 				return v.TryGetValue(out s) ? Enum.Parse(t, s) : Enum.ToObject(t, v.GetValue<long>());
 			}
 			if (t == typeof(string)) return node.GetValue<string>();
+			if (t == typeof(bool)) return node.GetValue<bool>();
 			if (t.IsPrimitive) return Convert.ChangeType(node.GetValue<double>(), t, CultureInfo.InvariantCulture);
 			if (t == typeof(AnimationCurve)) return new AnimationCurve((Keyframe[])FromJson(node, typeof(Keyframe[])));
 			if (t.IsArray)
@@ -182,7 +183,10 @@ namespace UnityEngine
 
 		internal static string Write(object asset)
 		{
-			return ToJson(asset, asset.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = true });
+			JsonObject obj = new JsonObject();
+			foreach (FieldInfo f in Fields(asset.GetType()))
+				if (!typeof(Object).IsAssignableFrom(f.FieldType)) obj[f.Name] = ToJson(f.GetValue(asset), f.FieldType);
+			return obj.ToJsonString();
 		}
 	}
 
