@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Drakkar;
 
@@ -14,4 +13,11 @@ public class Camera_SC : State_Controller
 	public GameObject SubHolder;
 	public Camera cam;
 	internal int FollowingPlayerNumber;
+
+	protected override void SC_Awake()
+	{
+		instance = this;
+		cam = camera;
+		FollowingPlayerNumber = Player.LocalPlayer;
+	}
 }

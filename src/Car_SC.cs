@@ -173,7 +173,7 @@ public class Car_SC : State_Controller
 	public void CustomizeModel()
 	{
 		if(Model)
-			DestroyImmediate(WheelSet.gameObject, true);
+			DestroyImmediate(Model.gameObject, true);
 
 		// Random looks only apply to offline non-boss computer cars. In multiplayer the look comes
 		// from the synced customization.
@@ -1322,6 +1322,9 @@ public class Car_SC : State_Controller
 				FlashBonusColor(Color.cyan);
 				CheckBonusTutorial();
 				_audioM.AddSound(Sounds.Bonus, 4);
+			return true;
+			case ROAD_BONUS.BANANA:
+				if(IsFollowedByCamera()) Player.SaveGame.Skills.Bananas++;
 			return true;
 		}
 

@@ -57,6 +57,7 @@ public class RoadBonus : MonoBehaviour
                         return;
                     VisibleObject.SetActive(false);
                     alreadyActivated = true;
+                    Drakkar.Tweener.DelayCall(this, Reset, 10f);
                 }
             }
         }
