@@ -100,6 +100,8 @@ namespace Example
 			DrakkarSprite s = FindSprite(name);
 			if (s != null) return new Vector3(s.Position.x - s.SizeX + 2f * s.SizeX * across, s.Position.y, 0f);
 			GameObject go = GameObject.Find(name);
+			foreach (TrackIconGenerator icon in UnityEngine.Object.FindObjectsOfType<TrackIconGenerator>())
+				if (name == "Track" + (icon.index + 1)) go = icon.gameObject;
 			if (go == null) throw new ArgumentException("nothing named " + name + " is shown");
 			for (Transform t = go.transform; t != null; t = t.parent)
 				if (t.camera) return t.camera.WorldToScreenPoint(go.transform.position);
@@ -124,6 +126,9 @@ namespace Example
 					sb.Append("\n");
 				}
 			}
+			foreach (TrackIconGenerator t in UnityEngine.Object.FindObjectsOfType<TrackIconGenerator>())
+				sb.Append("[Track" + (t.index + 1) + "] " + t.LevelNumber.Text + " " + t.TrackLength.Text + " " + t.TimeText.Text + (t.Cup.activeSelf ? " cup " + t.CupText.Text : "") +
+					(t.Flag.activeSelf ? " flag " + t.FlagText.Text : "") + (t.Lock.activeSelf ? " locked" : "") + "\n");
 			foreach (KeyValuePair<Rect, string> label in GUI.labels)
 				sb.Append("[label] " + label.Value.Replace("\n", "\n        ") + "\n");
 			return sb.ToString();

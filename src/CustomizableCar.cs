@@ -8,7 +8,7 @@ public class CustomizableCar : Car_SC
 	/// <summary>
 	/// Hides State_Controller's Awake, so it does its work; CustomizeCar also calls it.
 	/// </summary>
-	public new void Awake()
+	public void Awake()
 	{
 		_transform = transform;
 		_rigidbody = rigidbody;

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Drakkar;
+using Example;
+using Xunit;
+
+public class MenuTests
+{
+	static void NewMenu()
+	{
+		Host.Setup();
+		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid() + ".txt");
+		Player.TrackPosition = null;
+		Player.Init();
+		Player.Tutorials[(int)TUTORIALS.CUSTOMIZATION] = true;
+		Engine.LoadLevel(Scenes.MainMenu);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void WinningAGroupOfFiveOpensTheNextFiveWithAnAlert()
+	{
+		NewMenu();
+		for (int i = 0; i < 5; i++)
+			Player.TrackPosition[i] = 2;
+		Host.Run("tap Play");
+		// Second place is no win on the boss track.
+		Assert.True(Player.LockedTracks[5]);
+		Assert.False(Confirm_SC.visible);
+
+		Host.Run("tap LevelsBack");
+		Player.TrackPosition[4] = 0;
+		Host.Run("tap Play");
+		for (int i = 5; i < 10; i++)
+			Assert.False(Player.LockedTracks[i]);
+		Assert.True(Confirm_SC.visible);
+		Assert.True(Achievements.achievements[(int)ACHIEVEMENTS.track1]);
+		Assert.False(MainMenu_SC.instance.iconList[5].Lock.activeSelf);
+
+		Host.Run("tap Yes");
+		Assert.True(D_DrakkarGUI.Table["SelectLevelGUI"].Focus);
+		Assert.Equal(new string('0', 10), PlayerPrefs.GetString("LockedTracks"));
+	}
+
+	[Fact]
+	public void ATrackIconShowsTheSavedResult()
+	{
+		NewMenu();
+		Player.TrackPosition[1] = 1;
+		Player.TrackTime[1] = 75.5f;
+		Player.HardTracks[1] = true;
+		Player.TrackPosition[2] = 6;
+		Host.Run("tap Play");
+
+		TrackIconGenerator[] icons = MainMenu_SC.instance.iconList;
+		Assert.Equal("2", icons[1].LevelNumber.Text);
+		Assert.Equal(Mathf.FloorToInt(icons[1].track.RoadLength) + " mt", icons[1].TrackLength.Text);
+		Assert.Equal("01:15:50", icons[1].TimeText.Text);
+		Assert.True(icons[1].Cup.activeSelf && icons[1].Hard.activeSelf && !icons[1].Flag.activeSelf);
+		Assert.Equal("2", icons[1].CupText.Text);
+		Assert.True(icons[2].Flag.activeSelf && !icons[2].Cup.activeSelf);
+		Assert.Equal("7", icons[2].FlagText.Text);
+		Assert.True(!icons[0].Cup.activeSelf && !icons[0].Flag.activeSelf);
+		Assert.Equal("--:--:--", icons[0].TimeText.Text);
+		Assert.True(icons[5].Lock.activeSelf && !icons[4].Lock.activeSelf);
+	}
+
+	[Fact]
+	public void ConfirmSavesTheLookAndLoadsTheTrackUnlessTheCarIsLocked()
+	{
+		NewMenu();
+		Host.Run("tap Play");
+		Host.Run("tap Track6");
+		Engine.Frames(20);
+		Assert.False(MainMenu_SC.instance.CustomizationGroup.activeSelf);
+
+		Host.Run("tap Track2");
+		Engine.Frames(20);
+		CustomizeCar cc = CustomizeCar.instance;
+		Assert.True(cc.gui.gameObject.activeInHierarchy);
+		cc.Car.Customization.CarType = 1;
+		cc.Car.Customization.Model = 1;
+		Host.Run("tap Confirm");
+		Engine.Frames(100);
+		Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
+
+		cc.Car.Customization.Model = 0;
+		Host.Run("tap Color2");
+		Host.Run("slide cursor 1");
+		Host.Run("tap Confirm");
+		Engine.Frames(100);
+		Assert.Equal(1, Player.SaveGame.CurrentLevel);
+		Assert.Equal(ResourcesList.instance.Colors.Length - 1, PlayerPrefs.GetInt("Customization.Color2"));
+		Assert.Equal(ResourcesList.GetMapNameFromTrack(1), Application.loadedLevelName);
+	}
+}
