@@ -70,8 +70,63 @@ namespace Example
 				case "race": return Race();
 				case "save": return Save();
 				case "editor": return TrackEditor.Run(arg);
+				case "peer": return Peer(arg.Split(' '));
 			}
 			return "unknown command: " + w[0] + "\n";
+		}
+
+		/// <summary>
+		/// The other device of a match: its room events, and its messages, made by a second menu or
+		/// race manager with the game's own senders and delivered to this side. Prints how many
+		/// messages this side has sent.
+		/// </summary>
+		static string Peer(string[] a)
+		{
+			MainMenu_SC mm = null;
+			GameManager_SC gm = null;
+			Engine.BuildAssets(delegate
+			{
+				GameObject go = new GameObject("Peer");
+				mm = go.AddComponent<MainMenu_SC>();
+				gm = go.AddComponent<GameManager_SC>();
+			});
+			mm.PopulateOpCodes();
+			gm.PopulateOpCodes();
+			Customization_Set look = Player.SaveGame.Customization;
+			look.Name = "Peer";
+			List<KeyValuePair<bool, byte[]>> sent = GPGMultiplayer.sentMessages;
+			int mine = sent.Count;
+			switch (a[0])
+			{
+				case "connect": GPGMultiplayerManager.RaiseRoomConnected(new GPGRoom(), GPGRoomUpdateStatus.OK); mine = sent.Count; break;
+				case "invite": GPGMultiplayerManager.RaiseInvitationReceived("peer"); GPGMultiplayerManager.RaiseInvitationInboxCompleted(true); break;
+				case "leave": GPGMultiplayerManager.RaiseLeftRoom(); break;
+				case "server": mm.MPSendMessage("MPImTheServer", a[1]); break;
+				case "look": mm.MP_SendOtherCustomizationData(look); break;
+				case "runners":
+					for (int i = 0; i < 4; i++)
+					{
+						look.Name = "Runner" + (i + 1);
+						Player.RunnersCustom[i] = look;
+						mm.MP_SendRunnerCustomizationData(i);
+					}
+					break;
+				case "map": mm.MP_LoadMap(int.Parse(a[1]) - 1); break;
+				case "ready": gm.MP_ReadyForRace(); break;
+				case "pause": gm.MP_Pause(); break;
+				case "unpause": gm.MP_Unpause(); break;
+				case "taunt": gm.MP_Taunt(int.Parse(a[1])); break;
+				case "finish": gm.MPSendMessage("MPFinished", Player.RemotePlayer.ToString(), true); break;
+				case "cars": if (Player.isServer) gm.MP_UpdateCar(); else gm.MP_UpdateAllCars(); break;
+				case "menu": gm.MP_GoToMenu(); break;
+			}
+			while (sent.Count > mine)
+			{
+				byte[] m = sent[mine].Value;
+				sent.RemoveAt(mine);
+				GPGMultiplayerManager.RaiseRealTimeMessageReceived("peer", m);
+			}
+			return "sent " + sent.Count + "\n";
 		}
 
 		/// <summary>A touch down and up at a place across the named sprite (or object seen by a camera).</summary>

@@ -40,7 +40,7 @@ namespace Example
 			GameObject boss = new GameObject("GameOver");
 			Blank.Gui(boss, 52, "BossName").StartVisible = false;
 
-			MainMenu_SC mm = Blank.Make("MainMenuManager", null, typeof(MainMenu_SC), typeof(MainMenu_SM)).GetComponent<MainMenu_SC>();
+			MainMenu_SC mm = Blank.Make("MainMenuManager", null, typeof(NetworkView), typeof(MainMenu_SC), typeof(MainMenu_SM)).GetComponent<MainMenu_SC>();
 			mm.Click = Blank.Sound("Click");
 			mm.Music = Blank.Sound("MenuMusic");
 			mm.Music.Loop = true;

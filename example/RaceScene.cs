@@ -34,6 +34,7 @@ namespace Example
 				"L", "R", "Brake", "GetReady", "Go", "Hit", "Highlighter", "TutTitle", "TutText", "TutTouch");
 			g.Main = true;
 			g.Sprites.Find(s => s.Name == "Time").TextSettings.textBox = Blank.Add<CCText>("TimeText", hud.transform);
+			g.Sprites.Find(s => s.Name == "2P_Arrow").DrivenBy.Driver = Blank.Make("ArrowDriver", hud.transform).transform;
 			Blank.Animation(hud, "RaceTut");
 			Blank.Gui(Blank.Make("Pause", null), 30, "PauseResume", "PauseRetry", "PauseQuit", "PauseOptions", "PauseAchievements").StartVisible = false;
 

@@ -1102,7 +1102,7 @@ public class GameManager_SC : State_Controller
 		{
 			Player.Connected = false;
 			DDebug.Log("Disconnessione GPG!");
-			MainMenu_SC.instance.Get_Msg("disconnected", this);
+			Get_Msg("disconnected", this);
 		}
 	}
 

@@ -53,6 +53,7 @@ public class GameManager_SM : StateMachine
 
 		Edit_State((byte)STATES.END);
 		Set_State_Event(SM_STATE_EVENT.STATE_ENTER, new Caller(End_StateEnter));
+		Set_State_Event(SM_STATE_EVENT.STATE_UPDATE, new Caller(End_StateUpdate));
 	}
 
 	void Init_StateEnter()
@@ -192,6 +193,8 @@ public class GameManager_SM : StateMachine
 
 	void Pause_StateUpdate()
 	{
+		// The other side may resume (MPUnpause), quit or retry.
+		gm.ProcessGPGMessages();
 		// Options and achievements opened from here take the focus until they close.
 		if (!pauseGUI.Focus) return;
 		DrakkarInput.DriveGUI(pauseGUI);
@@ -255,6 +258,13 @@ public class GameManager_SM : StateMachine
 		Resume_SC.Show(gm);
 	}
 
+	// The other side still races: the cars this side owns are still sent, its news still read.
+	void End_StateUpdate()
+	{
+		gm.MultiplayerClientUpdate();
+		gm.ProcessGPGMessages();
+	}
+
 	void Any_StateMsg()
 	{
 		switch (msg)
@@ -303,6 +313,8 @@ public class GameManager_SM : StateMachine
 		else
 		{
 			gm.MP_GoToMenu();
+			gm.Disconnect();
+			Player.Connected = false;
 			Player.SendToLevelSelect = true;
 			LoadingManager.Show(GameManager_SC.MainMenuLevel);
 		}

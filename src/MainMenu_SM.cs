@@ -3,20 +3,21 @@ using Drakkar;
 
 /// <summary>
 /// State machine of the main menu: INIT loads the save game, then the menu, the level select, the
-/// garage with its stats screen, the boss intro, and a multiplayer client's wait for the server.
+/// garage with its stats screen, the boss intro, a match's wait for the other player, and a
+/// multiplayer client's wait for the server.
 /// </summary>
 public class MainMenu_SM : StateMachine
 {
 	public enum STATES
 	{
-		INIT = 0, MENU, LEVELS, GARAGE, STATS, BOSS, WAIT, NUM_STATES
+		INIT = 0, MENU, LEVELS, GARAGE, STATS, BOSS, WAIT, MATCH, NUM_STATES
 	};
 
 	public STATES InitialState = 0;
 
 	private MainMenu_SC mm;
 	private DrakkarGUI menuGUI, levelGUI;
-	private DrakkarSprite s_Play, s_Options, s_Achievements, s_LevelsBack;
+	private DrakkarSprite s_Play, s_Multiplayer, s_Options, s_Achievements, s_LevelsBack;
 	private Scroll2DViewport viewport;
 	private bool tapping;
 
@@ -43,6 +44,7 @@ public class MainMenu_SM : StateMachine
 
 		Edit_State((byte)STATES.GARAGE);
 		Set_State_Event(SM_STATE_EVENT.STATE_ENTER, new Caller(Garage_StateEnter));
+		Set_State_Event(SM_STATE_EVENT.STATE_UPDATE, new Caller(Messages_StateUpdate));
 		Set_State_Event(SM_STATE_EVENT.STATE_MSG, new Caller(Garage_StateMsg));
 
 		Edit_State((byte)STATES.STATS);
@@ -53,8 +55,12 @@ public class MainMenu_SM : StateMachine
 		Set_State_Event(SM_STATE_EVENT.STATE_ENTER, new Caller(Boss_StateEnter));
 
 		Edit_State((byte)STATES.WAIT);
-		Set_State_Event(SM_STATE_EVENT.STATE_UPDATE, new Caller(Wait_StateUpdate));
-		Set_State_Event(SM_STATE_EVENT.STATE_MSG, new Caller(Wait_StateMsg));
+		Set_State_Event(SM_STATE_EVENT.STATE_UPDATE, new Caller(Messages_StateUpdate));
+		Set_State_Event(SM_STATE_EVENT.STATE_MSG, new Caller(Match_StateMsg));
+
+		Edit_State((byte)STATES.MATCH);
+		Set_State_Event(SM_STATE_EVENT.STATE_UPDATE, new Caller(Match_StateUpdate));
+		Set_State_Event(SM_STATE_EVENT.STATE_MSG, new Caller(Match_StateMsg));
 	}
 
 	void Init_StateEnter()
@@ -66,9 +72,13 @@ public class MainMenu_SM : StateMachine
 		ResourcesList.Load();
 		Player.Init();
 		DrakkarJoypad.StartCheckingForController(mm, mm);
+		mm.NView = GetComponent<NetworkView>();
+		mm.GPGAuthenticaticate();
+		if (Player.Multiplayer) EndMatch();
 
 		menuGUI = mm.MainMenuGroup.GetComponent<DrakkarGUI>();
 		s_Play = menuGUI.GetSprite("Play");
+		s_Multiplayer = menuGUI.GetSprite("Multiplayer");
 		s_Options = menuGUI.GetSprite("Options");
 		s_Achievements = menuGUI.GetSprite("Achievements");
 		viewport = mm.LevelGroup.GetComponent<Scroll2DViewport>();
@@ -88,6 +98,7 @@ public class MainMenu_SM : StateMachine
 
 	void Menu_StateEnter()
 	{
+		if (Player.Multiplayer) EndMatch();
 		mm.LevelGroup.SetActive(false);
 		mm.CustomizationGroup.SetActive(false);
 		menuGUI.Show();
@@ -102,6 +113,17 @@ public class MainMenu_SM : StateMachine
 		{
 			mm.PlayClick();
 			Change_State((byte)STATES.LEVELS);
+		}
+		else if (DrakkarInput.Button(s_Multiplayer))
+		{
+			// Who starts a match is its server: a Play Games match when signed in, else a LAN server.
+			mm.PlayClick();
+			menuGUI.Focus = false;
+			Player.Multiplayer = Player.isServer = mm.IStartedGCGame = true;
+			Player.ClientReady = Player.GCMultiplayer = false;
+			if (PlayGameServices.isSignedIn()) mm.StartGCGame();
+			else mm.StartLANServer();
+			Change_State((byte)STATES.MATCH);
 		}
 		else if (DrakkarInput.Button(s_Options))
 		{
@@ -124,6 +146,7 @@ public class MainMenu_SM : StateMachine
 			SetMusicVolume();
 		if (msg == "CloseOptions" || msg == "CloseAchievements")
 			menuGUI.Focus = true;
+		Match_StateMsg();
 	}
 
 	void SetMusicVolume()
@@ -149,6 +172,7 @@ public class MainMenu_SM : StateMachine
 
 	void Levels_StateUpdate()
 	{
+		mm.ProcessGPGMessages();
 		mm.SelectLevelPage(viewport.Page);
 		if (!levelGUI.Focus)
 			return;
@@ -194,10 +218,12 @@ public class MainMenu_SM : StateMachine
 			Player.Save();
 			levelGUI.Focus = true;
 		}
+		Match_StateMsg();
 	}
 
 	void OpenGarage(float t)
 	{
+		menuGUI.Hide();
 		mm.LevelGroup.SetActive(false);
 		mm.CustomizationGroup.SetActive(true);
 		CustomizeCar cc = CustomizeCar.instance;
@@ -228,6 +254,7 @@ public class MainMenu_SM : StateMachine
 			case "stats": Change_State((byte)STATES.STATS); break;
 			case "showBoss": Change_State((byte)STATES.BOSS); break;
 			case "waitForServer": Change_State((byte)STATES.WAIT); break;
+			default: Match_StateMsg(); break;
 		}
 	}
 
@@ -260,14 +287,44 @@ public class MainMenu_SM : StateMachine
 		}, 3f);
 	}
 
-	void Wait_StateUpdate()
+	void Messages_StateUpdate()
 	{
 		mm.ProcessGPGMessages();
 	}
 
-	void Wait_StateMsg()
+	// The server goes on to pick the track once the other player is in; Back gives up the match.
+	void Match_StateUpdate()
 	{
-		if (msg == "disconnected")
+		mm.ProcessGPGMessages();
+		if (Player.Connected && Player.isServer)
+			Change_State((byte)STATES.LEVELS);
+		else if (DrakkarInput.GetBack() || DrakkarJoypad.GetBack())
 			Change_State((byte)STATES.MENU);
+	}
+
+	// A match's news, in whichever state it comes: a client (invited, or a server that lost the
+	// election by name) goes to the garage; a lost connection ends the match.
+	void Match_StateMsg()
+	{
+		switch (msg)
+		{
+			case "GCconnected":
+			case "forceCustom":
+				Player.ClientReady = true;
+				OpenGarage(0f);
+				break;
+			case "GCmatchOK":
+				if (Player.isServer) Change_State((byte)STATES.LEVELS);
+				break;
+			case "disconnected":
+				Change_State((byte)STATES.MENU);
+				break;
+		}
+	}
+
+	void EndMatch()
+	{
+		mm.Disconnect();
+		Player.Multiplayer = Player.Connected = Player.GCMultiplayer = false;
 	}
 }

@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using Drakkar;
+using Example;
+using UnityEngine;
+using Xunit;
+
+public class MultiplayerTests : IDisposable
+{
+	public void Dispose()
+	{
+		Player.Multiplayer = Player.Connected = Player.GCMultiplayer = Player.isServer = false;
+		Player.LocalPlayer = 0;
+		Player.RemotePlayer = 1;
+		PlayGameServices.localPlayer.name = string.Empty;
+	}
+
+	static void Reset(string scene, bool server)
+	{
+		Host.Setup();
+		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid() + ".txt");
+		Player.TrackPosition = null;
+		Player.Init();
+		for (int i = 0; i < 8; i++)
+			Player.Tutorials[i] = true;
+		Player.Multiplayer = Player.Connected = Player.GCMultiplayer = scene != Scenes.MainMenu;
+		Player.isServer = server;
+		Player.ClientReady = false;
+		Player.LocalPlayer = 0;
+		Player.RemotePlayer = 1;
+		Player.LoadLevelFromPlayer = true;
+		GPGMultiplayer.sentMessages.Clear();
+		PlayGameServices.localPlayer.name = "Bea";
+		Engine.LoadLevel(scene);
+		Engine.Frame();
+	}
+
+	/// <summary>The last message this side sent, delivered back as the other device's.</summary>
+	static byte[] Deliver()
+	{
+		byte[] m = GPGMultiplayer.sentMessages[GPGMultiplayer.sentMessages.Count - 1].Value;
+		GPGMultiplayerManager.RaiseRealTimeMessageReceived("other", m);
+		return m;
+	}
+
+	[Fact]
+	public void TheLaterNameStaysServerAndTheClientGetsTheLooksAndTheMap()
+	{
+		Reset(Scenes.MainMenu, false);
+		MainMenu_SC mm = MainMenu_SC.instance;
+		Host.Run("tap Multiplayer");
+		GPGMultiplayerManager.RaiseRoomConnected(new GPGRoom(), GPGRoomUpdateStatus.OK);
+		byte[] claim = Deliver();
+		Assert.Equal((byte)MSG_OPCODES.MPImTheServer, claim[0]);
+		Assert.Equal("Bea", mm.ExtractMessageParams(ref claim));
+
+		// Against "Cid" this side stays the server and picks the track; against "Abe" it is the client.
+		mm.MPSendMessage("MPImTheServer", "Cid");
+		Deliver();
+		Engine.Frame();
+		Assert.True(Player.isServer && D_DrakkarGUI.Table["SelectLevelGUI"].gameObject.activeInHierarchy);
+		mm.MPSendMessage("MPImTheServer", "Abe");
+		Deliver();
+		Engine.Frame();
+		Assert.False(Player.isServer);
+		Assert.True(CustomizeCar.instance.gui.gameObject.activeInHierarchy);
+
+		Host.Run("tap Confirm");
+		Assert.Equal(1, Player.LocalPlayer);
+		Player.OtherPlayerCustom = default(Customization_Set);
+		Deliver();
+		Customization_Set runner = Player.SaveGame.Customization;
+		runner.Name = "Runner";
+		runner.CarType = 1;
+		Player.RunnersCustom[2] = runner;
+		mm.MP_SendRunnerCustomizationData(2);
+		Player.RunnersCustom[2] = default(Customization_Set);
+		Deliver();
+		mm.MP_LoadMap(4);
+		Deliver();
+		Engine.Frame();
+		Assert.Equal(Player.SaveGame.Customization, Player.OtherPlayerCustom);
+		Assert.Equal("Player2", Player.OtherPlayerCustom.Name);
+		Assert.Equal(runner, Player.RunnersCustom[2]);
+		Assert.Equal(4, Player.SaveGame.CurrentLevel);
+		Assert.Equal("Moon", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void RaceMessagesReachTheOtherSideAndADisconnectionReturnsToTheMenu()
+	{
+		Reset("Country", true);
+		GameManager_SC gm = GameManager_SC.instance;
+		Engine.Frames(60);
+		Assert.Equal((byte)MSG_OPCODES_RACE.MPReadyForRace, Deliver()[0]);
+		Engine.Frames(220);
+		Assert.Equal((byte)GameManager_SM.STATES.RUN, gm.machine.current_state);
+
+		// Car states go out each few frames, and come back in as bytes.
+		int sent = GPGMultiplayer.sentMessages.Count;
+		Engine.Frames(30);
+		Assert.True(GPGMultiplayer.sentMessages.Count - sent >= 9);
+		gm.MP_UpdateAllCars();
+		Deliver();
+		gm.MP_UpdateCar();
+		Deliver();
+		float s2 = Car_SC.Cars[2].steering, s4 = Car_SC.Cars[4].steering;
+		Car_SC.Cars[2].steering = Car_SC.Cars[4].steering = 9f;
+		gm.MP_PlayBonus(0, ROAD_BONUS.SHIELD);
+		Deliver();
+		gm.MP_Taunt(3);
+		Deliver();
+		Player.LocalPlayer = 1;
+		gm.MP_Finished();
+		Player.LocalPlayer = 0;
+		Deliver();
+		gm.ProcessGPGMessages();
+		Assert.Equal(s2, Car_SC.Cars[2].steering);
+		Assert.Equal(s4, Car_SC.Cars[4].steering);
+		Assert.True(Car_SC.Cars[0].currentShieldActive);
+		Assert.True(Car_SC.Cars[1].MonkeyAnim.IsPlaying("Taunt4"));
+		Assert.True(Player.OtherCarFinished);
+
+		// The other side's pause menu pauses and resumes this one.
+		gm.MP_Pause();
+		Deliver();
+		Engine.Frame();
+		Assert.Equal(0f, Time.timeScale);
+		gm.MP_Unpause();
+		Deliver();
+		Engine.Frame();
+		Assert.Equal((byte)GameManager_SM.STATES.RUN, gm.machine.current_state);
+
+		GPGMultiplayerManager.RaiseDisconnectedFromRoom();
+		Host.Run("tap Yes");
+		Engine.Frame();
+		Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
+		Assert.False(Player.Multiplayer || Player.Connected);
+	}
+}
