@@ -1,6 +1,5 @@
 // Stand-in for the Unity 4 engine: the AnimationCurve and Keyframe types.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -38,10 +37,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int length { get { return m_Keys.Length; } }
-
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
 		public float Evaluate(float time)
 		{
 			int n = m_Keys.Length;
@@ -61,55 +56,6 @@ namespace UnityEngine
 			float h01 = -2f * s3 + 3f * s2;
 			float h11 = s3 - s2;
 			return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-		}
-
-		public int AddKey(Keyframe key)
-		{
-			for (int i = 0; i < m_Keys.Length; i++)
-				if (m_Keys[i].time == key.time) return -1;
-			List<Keyframe> list = new List<Keyframe>(m_Keys);
-			int index = 0;
-			while (index < list.Count && list[index].time < key.time) index++;
-			list.Insert(index, key);
-			m_Keys = list.ToArray();
-			return index;
-		}
-
-		public int AddKey(float time, float value)
-		{
-			int index = AddKey(new Keyframe(time, value));
-			if (index >= 0) SmoothTangents(index, 0f);
-			return index;
-		}
-
-		public int MoveKey(int index, Keyframe key)
-		{
-			RemoveKey(index);
-			return AddKey(key);
-		}
-
-		public void RemoveKey(int index)
-		{
-			List<Keyframe> list = new List<Keyframe>(m_Keys);
-			list.RemoveAt(index);
-			m_Keys = list.ToArray();
-		}
-
-		public void SmoothTangents(int index, float weight)
-		{
-			int n = m_Keys.Length;
-			if (index < 0 || index >= n) return;
-			Keyframe prev = m_Keys[Math.Max(0, index - 1)], next = m_Keys[Math.Min(n - 1, index + 1)];
-			float slope = 0f;
-			if (next.time != prev.time) slope = (next.value - prev.value) / (next.time - prev.time);
-			m_Keys[index].inTangent = slope;
-			m_Keys[index].outTangent = slope;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, slope, slope), new Keyframe(timeEnd, valueEnd, slope, slope));
 		}
 
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)

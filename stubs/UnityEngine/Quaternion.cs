@@ -1,12 +1,10 @@
 // Stand-in for the Unity 4 engine: the Quaternion rotation type.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
 	public struct Quaternion
 	{
-		public const float kEpsilon = 1e-6f;
 		public float x;
 		public float y;
 		public float z;
@@ -16,22 +14,6 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; }
-				throw new IndexOutOfRangeException("Invalid Quaternion index!");
-			}
-			set
-			{
-				switch (index) { case 0: x = value; return; case 1: y = value; return; case 2: z = value; return; case 3: w = value; return; }
-				throw new IndexOutOfRangeException("Invalid Quaternion index!");
-			}
-		}
-
-		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
-
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			double len = Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
@@ -39,16 +21,6 @@ namespace UnityEngine
 			double half = angle * Math.PI / 360.0;
 			double s = Math.Sin(half) / len;
 			return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
-		}
-
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalized(this);
-			if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			double s = Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z);
-			if (s < 1e-7) { angle = 0f; axis = Vector3.right; return; }
-			angle = (float)(2.0 * Math.Atan2(s, q.w) * 180.0 / Math.PI);
-			axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
 		}
 
 		// Rotation about Z first, then X, then Y (q = qY * qX * qZ), angles in degrees.
@@ -144,9 +116,6 @@ namespace UnityEngine
 				v.z + q.w * tz + (q.x * ty - q.y * tx));
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion Inverse(Quaternion q)
@@ -155,16 +124,6 @@ namespace UnityEngine
 			if (n < 1e-20f) return identity;
 			float inv = 1f / n;
 			return new Quaternion(-q.x * inv, -q.y * inv, -q.z * inv, q.w * inv);
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			// 2*acos(|dot|) for unit quaternions, computed from the relative rotation to stay precise near 0.
-			double rx = (double)a.w * b.x - (double)a.x * b.w - (double)a.y * b.z + (double)a.z * b.y;
-			double ry = (double)a.w * b.y - (double)a.y * b.w - (double)a.z * b.x + (double)a.x * b.z;
-			double rz = (double)a.w * b.z - (double)a.z * b.w - (double)a.x * b.y + (double)a.y * b.x;
-			double rw = (double)a.w * b.w + (double)a.x * b.x + (double)a.y * b.y + (double)a.z * b.z;
-			return (float)(2.0 * Math.Atan2(Math.Sqrt(rx * rx + ry * ry + rz * rz), Math.Abs(rw)) * 180.0 / Math.PI);
 		}
 
 		static Quaternion Normalized(Quaternion q)
@@ -185,42 +144,6 @@ namespace UnityEngine
 				from.w + (to.w - from.w) * t));
 		}
 
-		public static Quaternion Slerp(Quaternion from, Quaternion to, float t) { return SlerpUnclamped(from, to, Mathf.Clamp01(t)); }
-
-		static Quaternion SlerpUnclamped(Quaternion from, Quaternion to, float t)
-		{
-			from = Normalized(from);
-			to = Normalized(to);
-			double d = Dot(from, to);
-			if (d < 0) { to = new Quaternion(-to.x, -to.y, -to.z, -to.w); d = -d; }
-			double wa, wb;
-			if (d > 0.9995)
-			{
-				wa = 1.0 - t;
-				wb = t;
-			}
-			else
-			{
-				double theta = Math.Acos(Math.Min(d, 1.0));
-				double s = Math.Sin(theta);
-				wa = Math.Sin((1.0 - t) * theta) / s;
-				wb = Math.Sin(t * theta) / s;
-			}
-			return Normalized(new Quaternion(
-				(float)(from.x * wa + to.x * wb),
-				(float)(from.y * wa + to.y * wb),
-				(float)(from.z * wa + to.z * wb),
-				(float)(from.w * wa + to.w * wb)));
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f) return to;
-			float t = Math.Min(1f, maxDegreesDelta / angle);
-			return SlerpUnclamped(from, to, t);
-		}
-
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
 		{
 			Vector3 a = fromDirection.normalized, b = toDirection.normalized;
@@ -236,8 +159,6 @@ namespace UnityEngine
 			return AngleAxis((float)(Math.Atan2(axis.magnitude, d) * 180.0 / Math.PI), axis);
 		}
 
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
-
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -250,9 +171,6 @@ namespace UnityEngine
 			Vector3 u = Vector3.Cross(f, r);
 			return FromBasis(r, u, f);
 		}
-
-		public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
 		// Quaternion of the rotation matrix whose columns are r, u, f.
 		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
@@ -295,29 +213,6 @@ namespace UnityEngine
 				qz = 0.25 * s;
 			}
 			return Normalized(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
-		}
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Quaternion)) return false;
-			Quaternion q = (Quaternion)other;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-
-		public override int GetHashCode()
-		{
-			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-		}
-
-		public string ToString(string format)
-		{
-			return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture)
-				+ ", " + z.ToString(format, CultureInfo.InvariantCulture) + ", " + w.ToString(format, CultureInfo.InvariantCulture) + ")";
 		}
 	}
 }
