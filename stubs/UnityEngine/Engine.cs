@@ -54,6 +54,7 @@ namespace UnityEngine
 			Shader.globals.Clear();
 			Resources.ClearRegistered();
 			Application.Reset();
+			Random.rng = new System.Random(0);
 		}
 
 		/// <summary>Builds prefabs and other assets: objects made inside are kept out of the scene and get no messages.</summary>
