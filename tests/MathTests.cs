@@ -29,4 +29,17 @@ public class MathTests
 		Assert.Equal(-30f, DrakkarMath.ClampAngle(300f, -30f, 30f));
 		Assert.Equal(10f, DrakkarMath.ClampAngle(10f, -30f, 30f));
 	}
+
+	[Fact]
+	public void TheMoonColourSwingsBetweenItsTwoColours()
+	{
+		Engine.Reset();
+		MoonColorFader f = new GameObject("Moon").AddComponent<MoonColorFader>();
+		f.Color1 = Color.black;
+		f.Color2 = Color.white;
+		Engine.Frames(10);
+		Assert.Equal(0.5f + 0.5f * Mathf.Sin(Time.realtimeSinceStartup * 2f), Shader.GetGlobalColor("_MoonColor").g, 4);
+		Engine.Frames(30);
+		Assert.Equal(0.5f + 0.5f * Mathf.Sin(Time.realtimeSinceStartup * 2f), Shader.GetGlobalColor("_MoonColor").g, 4);
+	}
 }

@@ -94,4 +94,51 @@ public class MenuTests
 		Assert.Equal(ResourcesList.instance.Colors.Length - 1, PlayerPrefs.GetInt("Customization.Color2"));
 		Assert.Equal(ResourcesList.GetMapNameFromTrack(1), Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void TheAchievementsListCountsScrollsShowsTheLeaderboardAndGivesBackTheFocus()
+	{
+		NewMenu();
+		Achievements.achievements[(int)ACHIEVEMENTS.first1] = true;
+		Host.Run("tap Achievements");
+		Assert.False(D_DrakkarGUI.Table["MainMenu"].Focus);
+		Assert.Equal("1/89", Host.FindSprite("Count").ShownText);
+		Assert.True(AchieView.items[0].icon.enabled && !AchieView.items[1].icon.enabled);
+
+		Transform scroller = AchieView.instance.scroller;
+		float y = scroller.localPosition.y;
+		Vector3 p = Host.FindSprite("viewport").Position;
+		Input.SetTouch(p, true);
+		Engine.Frame();
+		Input.SetTouch(p + new Vector3(0, 15, 0), true);
+		Engine.Frame();
+		Input.SetTouch(p, false);
+		Engine.Frame();
+		Assert.True(scroller.localPosition.y > y);
+
+		int shown = PlayGameServices.leaderboardsShown;
+		Host.Run("tap Leaderboard");
+		Assert.Equal(shown + 1, PlayGameServices.leaderboardsShown);
+		Host.Run("tap Exit");
+		Assert.False(AchieView.instance.gameObject.activeSelf);
+		Assert.True(D_DrakkarGUI.Table["MainMenu"].Focus);
+	}
+
+	[Fact]
+	public void APadMovesTheMenusSelectionAndConfirmsIt()
+	{
+		NewMenu();
+		Input.SetJoystickNames("Gamepad");
+		Engine.Frames(60);
+		for (int i = 0; i < 2; i++)
+		{
+			Input.SetAxis("Vertical", 1f);
+			Engine.Frame();
+			Input.SetAxis("Vertical", 0f);
+			Engine.Frame();
+		}
+		Assert.Equal(2, D_DrakkarGUI.Table["MainMenu"].currentSelected);
+		Host.Run("key joystick button 0");
+		Assert.True(D_DrakkarGUI.Table["Options"].gameObject.activeSelf);
+	}
 }
