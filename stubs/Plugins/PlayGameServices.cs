@@ -4,9 +4,9 @@
 using System;
 using System.Collections.Generic;
 
-public enum GPGToastPlacement { TOP, BOTTOM, CENTER }
+public enum GPGToastPlacement { TOP }
 
-public enum GPGRoomUpdateStatus { OK, ClientReconnect, InternalError }
+public enum GPGRoomUpdateStatus { OK }
 
 public class GPGPlayerInfo
 {
@@ -43,7 +43,6 @@ public class GPGManager
 	public static event Action<string> authenticationSucceededEvent;
 	public static event Action<string> authenticationFailedEvent;
 
-	public static void RaiseAuthenticationSucceeded(string playerId) { if (authenticationSucceededEvent != null) authenticationSucceededEvent(playerId); }
 	public static void RaiseAuthenticationFailed(string error) { if (authenticationFailedEvent != null) authenticationFailedEvent(error); }
 }
 

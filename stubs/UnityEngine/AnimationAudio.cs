@@ -4,14 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	public class AnimationClip : Object
 	{
 		public float length = 1f;
 		public WrapMode wrapMode = WrapMode.Once;
-		public AnimationClip() { }
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 	}
 
@@ -38,18 +37,9 @@ namespace UnityEngine
 		static readonly List<Animation> live = new List<Animation>();
 		/// <summary>The clips of the animation, as the host sets them up.</summary>
 		public List<AnimationClip> clips = new List<AnimationClip>();
-		public AnimationClip clip;
-		public bool playAutomatically = true;
-		public WrapMode wrapMode = WrapMode.Default;
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
 		public Animation() { live.Add(this); }
-
-		public void AddClip(AnimationClip c, string newName)
-		{
-			clips.Add(new AnimationClip(newName, c.length) { wrapMode = c.wrapMode });
-			states.Remove(newName);
-		}
 
 		public AnimationClip GetClip(string name) { return clips.Find(c => c.name == name); }
 
@@ -67,10 +57,8 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPlaying { get { foreach (AnimationState s in states.Values) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
-		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 
 		public bool Play(string name, PlayMode mode)
@@ -85,18 +73,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string name) { CrossFade(name, 0.3f); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 
 		public void Stop()
 		{
 			foreach (AnimationState s in states.Values) { s.enabled = false; s.time = 0; }
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) { s.enabled = false; s.time = 0; }
 		}
 
 		internal static void StepAll(float dt)
@@ -121,7 +102,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length = 1f;
-		public AudioClip() { }
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 	}
 
@@ -132,7 +112,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float time;
 		public bool isPlaying { get; private set; }
@@ -143,8 +122,6 @@ namespace UnityEngine
 
 		public void Play() { isPlaying = true; time = 0; }
 		public void Stop() { isPlaying = false; time = 0; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
 
 		internal static void StepAll(float dt)
@@ -157,11 +134,5 @@ namespace UnityEngine
 				if (!a.loop && a.clip != null && a.time >= a.clip.length) a.Stop();
 			}
 		}
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 }

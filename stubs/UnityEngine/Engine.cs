@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static bool BuildingAssets { get { return assetBuilding > 0; } }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		/// <summary>Clears the scene and all engine state; registered scenes are kept.</summary>
 		public static void Reset()
@@ -89,7 +88,7 @@ namespace UnityEngine
 		static void DoLoadLevel(string name)
 		{
 			foreach (GameObject go in scene.ToArray())
-				if (!go.destroyed && go.transform.parentInternal == null && !go.keepOnLoad) DestroyNow(go);
+				if (!go.destroyed && go.transform.parentInternal == null) DestroyNow(go);
 			Application.loadedLevelName = name;
 			Time.timeSinceLevelLoad = 0;
 			Build(scenes[name]);
@@ -354,12 +353,6 @@ namespace UnityEngine
 			return cs.handle;
 		}
 
-		internal static void StopCoroutine(Coroutine c)
-		{
-			CoroutineState cs = coroutines.Find(s => s.handle == c);
-			if (cs != null) Finish(cs);
-		}
-
 		internal static void StopAllCoroutines(MonoBehaviour owner)
 		{
 			foreach (CoroutineState cs in coroutines.ToArray()) if (cs.owner == owner) Finish(cs);
@@ -398,12 +391,6 @@ namespace UnityEngine
 				return;
 			}
 			Finish(cs);
-		}
-
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Send(mb, method);
 		}
 	}
 }

@@ -1,13 +1,12 @@
 // Stand-in for the Unity 4 engine: the immediate-mode GUI (labels drawn in the last frame are kept
 // for the host to print) and the legacy Network (a server that nobody joins).
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft }
+	public enum FontStyle { Normal }
 
 	public class GUIStyle
 	{
@@ -33,7 +32,6 @@ namespace UnityEngine
 	{
 		public GUIStyle label = new GUIStyle();
 		public GUIStyle box = new GUIStyle();
-		public GUIStyle button = new GUIStyle();
 	}
 
 	public class GUI
@@ -42,20 +40,17 @@ namespace UnityEngine
 		public static readonly List<KeyValuePair<Rect, string>> labels = new List<KeyValuePair<Rect, string>>();
 		public static GUISkin skin = new GUISkin();
 		public static Color color = Color.white;
-		public static int depth;
 
 		public static void Label(Rect position, string text) { labels.Add(new KeyValuePair<Rect, string>(position, text)); }
-		public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
 	}
 
-	public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
-	public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
-	public enum NetworkConnectionError { NoError = 0, CreateSocketOrThreadFailure = -4 }
+	public enum RPCMode { Server = 0, Others = 1, All = 2, AllBuffered = 6 }
+	public enum NetworkDisconnection { }
+	public enum NetworkConnectionError { NoError = 0 }
 
 	public struct NetworkPlayer
 	{
 		public string ipAddress { get { return "127.0.0.1"; } }
-		public int port { get { return Network.port; } }
 	}
 
 	/// <summary>A server can be started, but no client ever connects, so RPCs to others go nowhere.</summary>
@@ -63,7 +58,6 @@ namespace UnityEngine
 	{
 		public static string incomingPassword = string.Empty;
 		public static bool isServer { get; private set; }
-		public static bool isClient { get { return false; } }
 		public static int port { get; private set; }
 		public static int maxConnections { get; private set; }
 		public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }

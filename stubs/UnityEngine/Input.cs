@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		None = 0, Escape = 27,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
@@ -19,11 +19,10 @@ namespace UnityEngine
 		JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
@@ -43,7 +42,6 @@ namespace UnityEngine
 		static Vector3 touchPosition, previousPosition, framePosition, framePreviousPosition;
 
 		public static Vector3 acceleration;
-		public static bool multiTouchEnabled = true;
 
 		// Host side -----------------------------------------------------------------------------
 
@@ -114,11 +112,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new Touch[] { GetTouch(0) }; } }
-
-		public static bool anyKey { get { return frameKeys.Count > 0 || frameTouching; } }
-		public static bool anyKeyDown { get { return GetMouseButtonDown(0) || !frameKeys.IsSubsetOf(framePrevious); } }
-
 		public static bool GetKey(string name) { return frameKeys.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyDown(string name) { name = name.ToLowerInvariant(); return frameKeys.Contains(name) && !framePrevious.Contains(name); }
 		public static bool GetKeyUp(string name) { name = name.ToLowerInvariant(); return !frameKeys.Contains(name) && framePrevious.Contains(name); }
@@ -128,7 +121,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(KeyName(key)); }
 
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
 
 		/// <summary>Unity's name of a key, as GetKey(string) takes it.</summary>

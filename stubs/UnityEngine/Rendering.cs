@@ -11,7 +11,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 
@@ -21,12 +20,10 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void SetGlobalColor(string propertyName, Color color) { globals[propertyName] = color; }
 		public static void SetGlobalFloat(string propertyName, float value) { globals[propertyName] = value; }
 		public static void SetGlobalTexture(string propertyName, Texture tex) { globals[propertyName] = tex; }
 		public static Color GetGlobalColor(string propertyName) { object v; return globals.TryGetValue(propertyName, out v) && v is Color ? (Color)v : new Color(0, 0, 0, 0); }
-		public static float GetGlobalFloat(string propertyName) { object v; return globals.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f; }
 		public static void WarmupAllShaders() { }
 	}
 
@@ -36,7 +33,6 @@ namespace UnityEngine
 		public Shader shader;
 
 		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
 
 		public Material(Material source)
 		{
@@ -47,15 +43,10 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public void SetColor(string propertyName, Color color) { props[propertyName] = color; }
 		public Color GetColor(string propertyName) { object v; return props.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white; }
 		public void SetTexture(string propertyName, Texture texture) { props[propertyName] = texture; }
-		public Texture GetTexture(string propertyName) { object v; return props.TryGetValue(propertyName, out v) ? v as Texture : null; }
-		public void SetFloat(string propertyName, float value) { props[propertyName] = value; }
-		public float GetFloat(string propertyName) { object v; return props.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f; }
-		public bool HasProperty(string propertyName) { return props.ContainsKey(propertyName); }
 	}
 
 	public class Renderer : Component
@@ -80,19 +71,13 @@ namespace UnityEngine
 			set { sharedMaterial = value; instanced = true; }
 		}
 
-		public Material[] materials { get { return new Material[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return new Material[] { sharedMaterial }; } }
 		public Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.position, new Vector3(size.x * s.x, size.y * s.y, size.z * s.z)); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		public float startWidth = 1f, endWidth = 1f;
 		public List<Vector3> points = new List<Vector3>();
 
@@ -104,25 +89,21 @@ namespace UnityEngine
 
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { }
 	}
 
 	public class TrailRenderer : Renderer
 	{
 		public float time = 1f;
-		public float startWidth = 1f, endWidth;
 	}
 
 	public class Mesh : Object
 	{
 		public int vertexCount;
-		public Bounds bounds;
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public static class StaticBatchingUtility
@@ -130,7 +111,6 @@ namespace UnityEngine
 		/// <summary>Unity merges the meshes under staticBatchRoot; the stand-in has no meshes, so it keeps a count.</summary>
 		public static int combined;
 		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { combined += gos.Length; }
-		public static void Combine(GameObject staticBatchRoot) { }
 	}
 
 	public class Camera : Behaviour
@@ -141,26 +121,8 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public int cullingMask = -1;
-		public Color backgroundColor;
 
 		public float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
-		public float pixelWidth { get { return Screen.width * rect.width; } }
-		public float pixelHeight { get { return Screen.height * rect.height; } }
-
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
-				{
-					Camera c = go.camera;
-					if (c && c.enabled) return c;
-				}
-				return null;
-			}
-		}
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
@@ -197,29 +159,21 @@ namespace UnityEngine
 		}
 	}
 
-	public enum LightType { Spot, Directional, Point }
-
 	public class Light : Behaviour
 	{
-		public LightType type = LightType.Directional;
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
 	}
 
 	public class ParticleSystem : Component
 	{
 		public float emissionRate = 10f;
 		public bool isPlaying;
-		public bool playOnAwake = true;
 		public int particleCount;
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; }
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { isPlaying = false; }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { particleCount = 0; }
-		public void Emit(int count) { particleCount += count; }
 	}
 }

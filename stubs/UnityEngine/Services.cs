@@ -45,38 +45,22 @@ namespace UnityEngine
 		public static Action<string> Output = Console.WriteLine;
 
 		public static void Log(object message) { Output(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Output("Warning: " + message); }
 		public static void LogError(object message) { Output("Error: " + message); }
-		public static void LogException(Exception e) { Output("Exception: " + e); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void Break() { }
 	}
-
-	public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
 
 	public static class Application
 	{
 		public static bool isPlaying = true;
 		public static bool isEditor;
-		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static string loadedLevelName { get; internal set; }
-		public static bool isLoadingLevel { get { return false; } }
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
-		public static bool quitRequested;
-		public static string persistentDataPath { get { return Path.GetTempPath(); } }
 
 		public static void LoadLevel(string name) { Engine.LoadLevel(name); }
-		public static void Quit() { quitRequested = true; }
 
 		internal static void Reset()
 		{
 			isPlaying = true;
 			isEditor = false;
-			quitRequested = false;
 			loadedLevelName = null;
 		}
 	}
@@ -85,8 +69,6 @@ namespace UnityEngine
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static float dpi = 160;
-		public static int sleepTimeout;
 	}
 
 	public static class Gizmos
@@ -95,7 +77,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 	}
 
 	public class ScriptableObject : Object
@@ -106,20 +87,15 @@ namespace UnityEngine
 			Serialization.InitFields(so);
 			return so;
 		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
 	public class TextAsset : Object
 	{
 		public string text = string.Empty;
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 
 	/// <summary>Assets come from the host's registrations (prefabs, art) or from data files under Root.</summary>
@@ -159,7 +135,6 @@ namespace UnityEngine
 		internal static void ClearRegistered() { registered.Clear(); }
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static Object Load(string path, Type type)
 		{
@@ -237,8 +212,6 @@ namespace UnityEngine
 		static void Set(string key, string value) { Values[key] = value; }
 		static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
 
 		public static void SetString(string key, string value) { Set(key, value); }
@@ -273,8 +246,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute { }
 
@@ -291,11 +262,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method)]
 	public sealed class RPC : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteInEditMode : Attribute { }
-
 	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { None = 0, HideInHierarchy = 1 }
 }
 
 namespace UnityEditor
@@ -314,8 +282,5 @@ namespace UnityEditor
 			File.WriteAllText(file, UnityEngine.Serialization.Write(asset));
 			asset.name = Path.GetFileNameWithoutExtension(file);
 		}
-
-		public static void SaveAssets() { }
-		public static void Refresh() { }
 	}
 }
