@@ -88,6 +88,7 @@ public class Options_SM : StateMachine
 			PlayerPrefs.DeleteAll();
 			Player.TrackPosition = null;
 			Player.Init();
+			Player.Save();
 		}
 		else if (msg == "resetTutorials")
 		{
