@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using Drakkar;
 using Example;
@@ -15,6 +17,14 @@ public class FrameworkTests
 	}
 
 	static Owner owner;
+
+	/// <summary>A script whose Update, and a coroutine, throw.</summary>
+	class Thrower : MonoBehaviour
+	{
+		void Start() { StartCoroutine(Later()); }
+		void Update() { throw new Exception("update"); }
+		IEnumerator Later() { yield return null; throw new Exception("coroutine"); }
+	}
 
 	static void BuildConfirm()
 	{
@@ -53,6 +63,24 @@ public class FrameworkTests
 		Confirm_SC.Show("Sure?", sc, "go");
 		Host.Run("key escape");
 		Assert.Equal(new[] { "go", "NO", "NO" }, owner.got);
+	}
+
+	[Fact]
+	public void AScriptsExceptionIsLoggedAndTheOtherScriptsAndFramesGoOn()
+	{
+		BuildConfirm();
+		Assert.Throws<Exception>(delegate { Engine.Build(delegate { new GameObject("Half").AddComponent<Thrower>(); throw new Exception("build"); }); });
+		Assert.Null(GameObject.Find("Half"));
+		List<string> log = new List<string>();
+		Debug.Output = log.Add;
+		Engine.Build(delegate { new GameObject("Thrower").AddComponent<Thrower>(); });
+		Confirm_SC.Show("Sure?", owner.GetComponent<State_Controller>(), "go");
+		Host.Touch("Yes", 0.5f);
+		Engine.Frames(20);
+		Debug.Output = Console.WriteLine;
+		Assert.Equal(new[] { "go" }, owner.got);
+		Assert.Equal(22, log.FindAll(delegate(string l) { return l.Contains("update"); }).Count);
+		Assert.Single(log, delegate(string l) { return l.Contains("coroutine"); });
 	}
 
 	[Fact]

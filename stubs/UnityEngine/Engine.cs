@@ -69,6 +69,7 @@ namespace UnityEngine
 		{
 			deferring++;
 			try { build(); }
+			catch { foreach (GameObject go in deferred.ToArray()) DestroyNow(go); deferred.Clear(); throw; }
 			finally { deferring--; }
 			if (deferring == 0)
 			{
@@ -260,7 +261,7 @@ namespace UnityEngine
 			if (m == null) return;
 			object[] args = m.GetParameters().Length == 0 ? null : new object[] { arg };
 			try { m.Invoke(mb, args); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+			catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
 		}
 
 		internal static MethodInfo FindMethod(Type type, string name)
@@ -383,7 +384,10 @@ namespace UnityEngine
 			while (cs.stack.Count > 0)
 			{
 				IEnumerator top = cs.stack.Peek();
-				if (!top.MoveNext()) { cs.stack.Pop(); continue; }
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Debug.LogError(e); Finish(cs); return; }
+				if (!more) { cs.stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is WaitForSeconds) { cs.waitUntil = Time.time + ((WaitForSeconds)y).seconds; return; }
 				if (y is Coroutine) { cs.waitFor = (Coroutine)y; return; }
