@@ -13,7 +13,11 @@ namespace Example
 		public static string Run(string arg)
 		{
 			string[] a = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			TRACK_TYPE type = a.Length > 1 ? (TRACK_TYPE)Enum.Parse(typeof(TRACK_TYPE), a[1]) : TRACK_TYPE.COUNTRY_CLEAR;
+			TRACK_TYPE type = TRACK_TYPE.COUNTRY_CLEAR;
+			float length = 0, difficulty = 0;
+			if (a.Length == 0 || a.Length > 1 && !Enum.TryParse(a[1], out type) || a.Length > 2 && !float.TryParse(a[2], NumberStyles.Float, CultureInfo.InvariantCulture, out length)
+				|| a.Length > 3 && !float.TryParse(a[3], NumberStyles.Float, CultureInfo.InvariantCulture, out difficulty))
+				return "usage: editor NAME [TYPE LENGTH DIFFICULTY]\n";
 			bool playing = Application.isPlaying, editor = Application.isEditor;
 			// Built inside a scene build and destroyed before it ends, so no script of it gets a
 			// message, as in the editor.
@@ -23,7 +27,7 @@ namespace Example
 				RoadBuilder b = road.GetComponent<RoadBuilder>();
 				b.SaveAsDescriptor = a[0];
 				Look(road, type);
-				if (a.Length > 2) b.RoadLength = float.Parse(a[2], CultureInfo.InvariantCulture);
+				if (a.Length > 2) b.RoadLength = length;
 				Application.isPlaying = false;
 				Application.isEditor = true;
 				try
@@ -42,10 +46,10 @@ namespace Example
 				}
 			});
 			TrackDescriptor d = Resources.Load<TrackDescriptor>("Tracks/" + a[0]);
-			if (a.Length > 3)
+			if (a.Length > 1)
 			{
 				d.Type = type;
-				d.DifficultyBonus = float.Parse(a[3], CultureInfo.InvariantCulture);
+				d.DifficultyBonus = difficulty;
 				UnityEditor.AssetDatabase.CreateAsset(d, "Assets/Resources/Tracks/" + a[0] + ".asset");
 			}
 			return string.Format(CultureInfo.InvariantCulture, "saved {0} length {1:0}\n", d.name, d.RoadLength);

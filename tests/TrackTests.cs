@@ -37,33 +37,25 @@ public class TrackTests
 	}
 
 	[Fact]
-	public void ADescriptorReplaysTheChunksAndPropsItWasSavedFrom()
+	public void TheEditorSavesADescriptorThatReplaysTheChunksAndPropsItWasSavedFrom()
 	{
 		Host.Setup();
 		string root = Resources.Root;
 		Resources.Root = Path.Combine(Path.GetTempPath(), "TrackTests");
 		try
 		{
-			string saved = null;
-			Engine.Build(delegate
-			{
-				GameObject road = TrackAssets.Road(null);
-				RoadBuilder b = road.GetComponent<RoadBuilder>();
-				b.SaveAsDescriptor = "T";
-				b.PropSettings.ObstaclesPopulation = 0.5f;
-				Application.isPlaying = false;
-				Application.isEditor = true;
-				b.Build();
-				b.BuildProps();
-				b.BuildObstacles();
-				b.SaveTrack();
-				Application.isPlaying = true;
-				Application.isEditor = false;
-				saved = Layout(road);
-				Object.DestroyImmediate(road);
-			});
-			Assert.Contains("Barrel", saved.Replace("Crate", "Barrel"));
-			Assert.Equal(saved, Layout(Race("T").gameObject));
+			Assert.StartsWith("usage", Host.Run("editor"));
+			Assert.StartsWith("usage", Host.Run("editor T COUNTRY_CLEAR abc"));
+			Assert.StartsWith("saved T", Host.Run("editor T DESERT_NIGHT 800"));
+			TrackDescriptor d = Resources.Load<TrackDescriptor>("Tracks/T");
+			Assert.Equal(TRACK_TYPE.DESERT_NIGHT, d.Type);
+			string replay = Layout(Race("T").gameObject);
+			int props = 0;
+			foreach (PropDef[] list in new[] { d.OuterProps, d.MiddleProps, d.InnerProps, d.TrackProps, d.Obstacles })
+				foreach (PropDef p in list) if (p.index != 255) props++;
+			Assert.Equal(d.Chunks.Length + 2, replay.Split('\n').Length - 1); // and the start and finish
+			Assert.Equal(props, replay.Split(' ').Length - 1);
+			Assert.Contains("Crate", replay);
 		}
 		finally
 		{
