@@ -109,6 +109,7 @@ namespace Example
 						look.Name = "Runner" + (i + 1);
 						Player.RunnersCustom[i] = look;
 						mm.MP_SendRunnerCustomizationData(i);
+						Player.RunnersCustom[i] = default(Customization_Set);
 					}
 					break;
 				case "map": mm.MP_LoadMap(int.Parse(a[1]) - 1); break;

@@ -69,18 +69,16 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(1, Player.LocalPlayer);
 		Player.OtherPlayerCustom = default(Customization_Set);
 		Deliver();
-		Customization_Set runner = Player.SaveGame.Customization;
-		runner.Name = "Runner";
-		runner.CarType = 1;
-		Player.RunnersCustom[2] = runner;
-		mm.MP_SendRunnerCustomizationData(2);
-		Player.RunnersCustom[2] = default(Customization_Set);
-		Deliver();
+		// The other side's runners: only their messages, read on a frame, give this side the looks.
+		Host.Run("peer runners");
+		Assert.Null(Player.RunnersCustom[2].Name);
 		mm.MP_LoadMap(4);
 		Deliver();
 		Engine.Frame();
 		Assert.Equal(Player.SaveGame.Customization, Player.OtherPlayerCustom);
 		Assert.Equal("Player2", Player.OtherPlayerCustom.Name);
+		Customization_Set runner = Player.SaveGame.Customization;
+		runner.Name = "Runner3";
 		Assert.Equal(runner, Player.RunnersCustom[2]);
 		Assert.Equal(4, Player.SaveGame.CurrentLevel);
 		Assert.Equal("Moon", Application.loadedLevelName);
