@@ -50,7 +50,7 @@ namespace UnityEngine
 
 	public struct NetworkPlayer
 	{
-		public string ipAddress { get { return "127.0.0.1"; } }
+		public string ipAddress;
 	}
 
 	/// <summary>A server can be started, but no client ever connects, so RPCs to others go nowhere.</summary>
