@@ -35,7 +35,8 @@ public static class DrakkarMath
 		vv3.x = point.x - nodes[startnode].point.x;
 		vv3.y = point.y - nodes[startnode].point.y;
 		vv3.z = point.z - nodes[startnode].point.z;
-		length = length != 0 ? 1 / length : 1;
+		if(length != 0)
+			length = 1 / length;
 		vv3.x *= length; vv3.y *= length; vv3.z *= length;
 		return Vector3.Dot(vv3, v3);
 

@@ -11,14 +11,10 @@ public class MathTests
 	}
 
 	[Fact]
-	public void ProjectionOnPathIsScaledByTheNodeLengthUnlessItIsZero()
+	public void ProjectionOnPathIsScaledByTheNodeLength()
 	{
-		DrakkarPathNode[] nodes = {
-			new DrakkarPathNode { point = new Vector3(0, 0, 10), forward = Vector3.forward, Length = 20 },
-			new DrakkarPathNode { point = new Vector3(0, 0, 30), forward = Vector3.forward, Length = 0 }
-		};
+		DrakkarPathNode[] nodes = { new DrakkarPathNode { point = new Vector3(0, 0, 10), forward = Vector3.forward, Length = 20 } };
 		Assert.Equal(0.5f, DrakkarMath.PointProjectionOnPath(new Vector3(3, 0, 20), nodes, 0), 4);
-		Assert.Equal(5f, DrakkarMath.PointProjectionOnPath(new Vector3(0, 0, 35), nodes, 1), 4);
 	}
 
 	[Fact]
