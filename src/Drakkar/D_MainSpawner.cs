@@ -34,8 +34,8 @@ namespace Drakkar
 				pool = new List<GameObject>();
 				instance.pools[g] = pool;
 			}
-			pool.RemoveAll(o => o == null);
-			GameObject go = pool.Find(o => !o.activeSelf);
+			pool.RemoveAll(delegate(GameObject o) { return o == null; });
+			GameObject go = pool.Find(delegate(GameObject o) { return !o.activeSelf; });
 			if (go != null)
 			{
 				if (t != null)
