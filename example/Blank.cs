@@ -51,9 +51,7 @@ namespace Example
 				int cell = firstCell + i;
 				float x = (cell % columns + 0.5f) * CellWidth;
 				float y = Screen.height - (cell / columns % (int)(Screen.height / CellHeight) + 0.5f) * CellHeight;
-				DrakkarSprite s = new DrakkarSprite(sprites[i], x, y, CellWidth * 0.45f, CellHeight * 0.4f);
-				s.Selectable = true;
-				gui.Sprites.Add(s);
+				gui.Sprites.Add(new DrakkarSprite { Name = sprites[i], Position = new Vector3(x, y, 0f), SizeX = CellWidth * 0.45f, SizeY = CellHeight * 0.4f, Selectable = true });
 			}
 			return gui;
 		}

@@ -102,7 +102,7 @@ namespace Example
 		{
 			GameObject go = new GameObject("Car");
 			go.layer = Car_SC.CARS_LAYER;
-			go.AddComponent<Rigidbody>().useGravity = false;
+			go.AddComponent<Rigidbody>();
 			BoxCollider box = go.AddComponent<BoxCollider>();
 			box.center = new Vector3(0f, 0.5f, 0f);
 			box.size = new Vector3(1.6f, 1f, 1.6f);

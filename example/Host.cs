@@ -178,7 +178,8 @@ namespace Example
 				{
 					if (!s.Visible) continue;
 					sb.Append("  " + s.Name + " state=" + s.CurrentState);
-					if (s.ShownText != string.Empty) sb.Append(" text=\"" + s.ShownText + "\"");
+					string text = s.TextSettings.textBox ? s.TextSettings.textBox.ShownText : s.Text;
+					if (text != string.Empty) sb.Append(" text=\"" + text + "\"");
 					sb.Append("\n");
 				}
 			}

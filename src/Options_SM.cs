@@ -33,7 +33,6 @@ public class Options_SM : StateMachine
 	void Init_StateEnter()
 	{
 		oc = sc as Options_SC;
-		Options_SC.instance = oc;
 		DrakkarGUI g = Options_SC.optionsGUI;
 		oc.s_Tilt = g.GetSprite("Tilt");
 		oc.s_Music = g.GetSprite("Music");

@@ -251,7 +251,7 @@ public class CarTests
 		Assert.Single(car.GetComponentsInChildren<CarModel>());
 		Assert.Equal(4, car.WheelSet.GetComponentsInChildren<Renderer>().Length);
 		Assert.Equal(ResourcesList.instance.Colors[3], car.WheelSet.wheelMaterial.GetColor("_Col1"));
-		Assert.Equal(0, car.PropsPlacement.childCount);
+		Assert.Empty(car.PropsPlacement);
 	}
 
 	[Fact]

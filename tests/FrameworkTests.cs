@@ -52,7 +52,7 @@ public class FrameworkTests
 
 		Confirm_SC.Show("Sure?", sc, "go");
 		Engine.Frame();
-		Assert.Equal("Sure?", Host.FindSprite("Dialog").ShownText);
+		Assert.Equal("Sure?", Host.FindSprite("Dialog").Text);
 		Host.Touch("Yes", 0.5f);
 		Engine.Frames(20);
 		Assert.Equal(new[] { "go" }, owner.got);

@@ -102,7 +102,7 @@ public class MenuTests
 		Achievements.achievements[(int)ACHIEVEMENTS.first1] = true;
 		Host.Run("tap Achievements");
 		Assert.False(D_DrakkarGUI.Table["MainMenu"].Focus);
-		Assert.Equal("1/89", Host.FindSprite("Count").ShownText);
+		Assert.Equal("1/89", Host.FindSprite("Count").Text);
 		Assert.True(AchieView.items[0].icon.enabled && !AchieView.items[1].icon.enabled);
 
 		Transform scroller = AchieView.instance.scroller;

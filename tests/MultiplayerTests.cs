@@ -116,7 +116,7 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(s2, Car_SC.Cars[2].steering);
 		Assert.Equal(s4, Car_SC.Cars[4].steering);
 		Assert.True(Car_SC.Cars[0].currentShieldActive);
-		Assert.True(Car_SC.Cars[1].MonkeyAnim.IsPlaying("Taunt4"));
+		Assert.True(Car_SC.Cars[1].MonkeyAnim["Taunt4"].enabled);
 		Assert.True(Player.OtherCarFinished);
 
 		// The other side's pause menu pauses and resumes this one.

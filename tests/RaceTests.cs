@@ -64,9 +64,9 @@ public class RaceTests
 			Assert.True(Car_SC.SortedCars[i].WheelSet.normalizedPathPosition >= Car_SC.SortedCars[i + 1].WheelSet.normalizedPathPosition);
 		Car_SC car = Followed();
 		Assert.Equal(car, Car_SC.SortedCars[car.RacePosition]);
-		Assert.Equal((car.RacePosition + 1).ToString(), gm.s_PistaPosition.ShownText);
-		Assert.Equal(Mathf.FloorToInt(car.WheelSet.Velocity * 7.15f).ToString(), gm.s_Speed.ShownText);
-		Assert.StartsWith("00:" + ((int)gm.RaceTime).ToString("00") + ":", gm.s_Time.ShownText);
+		Assert.Equal((car.RacePosition + 1).ToString(), gm.s_PistaPosition.Text);
+		Assert.Equal(Mathf.FloorToInt(car.WheelSet.Velocity * 7.15f).ToString(), gm.s_Speed.Text);
+		Assert.StartsWith("00:" + ((int)gm.RaceTime).ToString("00") + ":", gm.s_Time.TextSettings.textBox.ShownText);
 
 		for (int i = 0; i < 3000 && !Resume_SC.visible; i++)
 			Engine.Frame();
@@ -76,14 +76,14 @@ public class RaceTests
 		int bananas = Player.SaveGame.Skills.Bananas;
 		Assert.True(rc.bananaTarget > 0);
 		Engine.Frames(5);
-		Assert.True(int.Parse(rc.s_Bananas.ShownText) < rc.bananaTarget);
+		Assert.True(int.Parse(rc.s_Bananas.Text) < rc.bananaTarget);
 		Engine.Frames(250);
-		Assert.Equal(rc.bananaTarget.ToString(), rc.s_Bananas.ShownText);
+		Assert.Equal(rc.bananaTarget.ToString(), rc.s_Bananas.Text);
 		Assert.Equal(bananas + rc.bananaTarget, PlayerPrefs.GetInt("Skills.Bananas"));
 		Assert.Equal(car.RacePosition, PlayerPrefs.GetInt("TrackPosition0"));
 
 		Host.Touch("Achi", 0.5f);
-		Assert.Equal("89/89", Gui("AchieView").GetSprite("Count").ShownText);
+		Assert.Equal("89/89", Gui("AchieView").GetSprite("Count").Text);
 		Assert.False(Gui("Resume").Focus);
 		Host.Touch("Exit", 0.5f);
 		Assert.True(Gui("Resume").Focus);
@@ -150,7 +150,7 @@ public class RaceTests
 		Engine.Frames(150);
 		Assert.False(Player.IsCarLocked(1, 1));
 		Assert.True(Confirm_SC.visible);
-		Assert.Contains("Truck", Confirm_SC.s_Text.ShownText);
+		Assert.Contains("Truck", Confirm_SC.s_Text.Text);
 		Assert.False(Gui("Resume").Focus);
 		Host.Run("key escape");
 		Assert.True(Gui("Resume").Focus);

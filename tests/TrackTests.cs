@@ -78,8 +78,9 @@ public class TrackTests
 				foreach (PropDef p in list) if (p.index != 255) props++;
 			foreach (Transform c in b.transform)
 				foreach (Transform place in c)
-					if (place.name == "Bonus") bonuses += place.childCount;
-					else if (place.name != "Node") props -= place.childCount;
+					foreach (Transform thing in place)
+						if (place.name == "Bonus") bonuses++;
+						else if (place.name != "Node") props--;
 			Assert.Equal(0, props);
 			Assert.True(bonuses > 0);
 			Assert.NotNull(b.SkyboxSettings.CurrentDriver);

@@ -20,7 +20,6 @@ namespace Drakkar
 
 		public Dictionary<string, DrakkarSprite> SpriteTable = new Dictionary<string, DrakkarSprite>();
 		internal bool visible;
-		internal float alpha = 1f;
 		private bool focus = true;
 		private bool shown;
 
@@ -76,7 +75,6 @@ namespace Drakkar
 		{
 			shown = true;
 			visible = true;
-			alpha = 1f;
 			gameObject.SetActive(true);
 			D_DrakkarGUI.currentGUI = this;
 			if (ShowAnim != string.Empty && animation && animation[ShowAnim] != null)
@@ -102,7 +100,7 @@ namespace Drakkar
 
 		public void FadeOut(float t, bool disable)
 		{
-			Tweener.LerpCallGUI(this, delegate(float f) { alpha = 1f - f; }, delegate(float f) {
+			Tweener.LerpCallGUI(this, null, delegate(float f) {
 				if (disable)
 					Hide();
 			}, t, null);

@@ -4,9 +4,7 @@ namespace Drakkar
 {
 	public enum TimeSlices
 	{
-		Early,
-		Middle,
-		Late
+		Middle = 1
 	}
 
 	/// <summary>

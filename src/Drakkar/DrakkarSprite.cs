@@ -29,18 +29,6 @@ namespace Drakkar
 
 		internal DrakkarGUI gui;
 
-		public DrakkarSprite()
-		{
-		}
-
-		public DrakkarSprite(string name, float x, float y, float sizeX, float sizeY)
-		{
-			Name = name;
-			Position = new Vector3(x, y, 0f);
-			SizeX = sizeX;
-			SizeY = sizeY;
-		}
-
 		/// <summary>
 		/// Shown when its GUI is shown, it is enabled and the tracker driving it (if any) is on.
 		/// </summary>
@@ -57,14 +45,6 @@ namespace Drakkar
 				TextSettings.textBox.Text = s;
 				TextSettings.textBox.UpdateText();
 			}
-		}
-
-		/// <summary>
-		/// The text the sprite shows: its text box's, when it has one.
-		/// </summary>
-		public string ShownText
-		{
-			get { return TextSettings.textBox ? TextSettings.textBox.ShownText : Text; }
 		}
 
 		public void SetEnable(bool b)

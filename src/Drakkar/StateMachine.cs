@@ -14,14 +14,13 @@ namespace Drakkar
 
 	/// <summary>
 	/// States are numbered from 0; each one may have a caller for entering, updating every frame,
-	/// leaving, and for the messages its State_Controller receives (read from msg and msgSender).
+	/// leaving, and for the messages its State_Controller receives (read from msg).
 	/// </summary>
 	public class StateMachine : MonoBehaviour
 	{
 		protected State_Controller sc;
 		internal byte current_state;
 		protected string msg;
-		protected State_Controller msgSender;
 
 		private Caller[,] events;
 		private byte editing;
@@ -68,12 +67,11 @@ namespace Drakkar
 				Change_State(initialState);
 		}
 
-		internal void Handle_Msg(string message, State_Controller sender)
+		internal void Handle_Msg(string message)
 		{
 			if (events == null || events[current_state, (int)SM_STATE_EVENT.STATE_MSG] == null)
 				return;
 			msg = message;
-			msgSender = sender;
 			events[current_state, (int)SM_STATE_EVENT.STATE_MSG]();
 		}
 

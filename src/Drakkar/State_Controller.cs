@@ -42,7 +42,7 @@ namespace Drakkar
 			if (machine == null)
 				machine = GetComponent<StateMachine>();
 			if (machine != null)
-				machine.Handle_Msg(msg, sender);
+				machine.Handle_Msg(msg);
 		}
 
 		/// <summary>

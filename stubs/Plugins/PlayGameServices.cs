@@ -21,9 +21,7 @@ public class PlayGameServices
 {
 	/// <summary>What getLocalPlayerInfo answers; a test may give the local player a name.</summary>
 	public static GPGPlayerInfo localPlayer = new GPGPlayerInfo();
-	public static readonly List<string> unlockedAchievements = new List<string>();
 	public static int leaderboardsShown;
-	public static GPGToastPlacement toastPlacement;
 
 	public static bool isSignedIn() { return false; }
 
@@ -31,9 +29,9 @@ public class PlayGameServices
 
 	public static GPGPlayerInfo getLocalPlayerInfo() { return localPlayer; }
 
-	public static void setWelcomeBackToastSettings(GPGToastPlacement placement, int offset) { toastPlacement = placement; }
+	public static void setWelcomeBackToastSettings(GPGToastPlacement placement, int offset) { }
 
-	public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { unlockedAchievements.Add(achievementId); }
+	public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { }
 
 	public static void showLeaderboards() { leaderboardsShown++; }
 }
@@ -67,11 +65,10 @@ public class GPGMultiplayer
 {
 	/// <summary>Copies of the messages sent, each with whether it was sent reliably.</summary>
 	public static readonly List<KeyValuePair<bool, byte[]>> sentMessages = new List<KeyValuePair<bool, byte[]>>();
-	public static bool inRoom;
 
 	public static void showPlayerSelector(int minOpponents, int maxOpponents) { }
 	public static void showInvitationInbox() { }
-	public static void leaveRoom() { inRoom = false; }
+	public static void leaveRoom() { }
 	public static void sendReliableRealtimeMessageToAll(byte[] message) { sentMessages.Add(new KeyValuePair<bool, byte[]>(true, (byte[])message.Clone())); }
 	public static void sendUnreliableRealtimeMessageToAll(byte[] message) { sentMessages.Add(new KeyValuePair<bool, byte[]>(false, (byte[])message.Clone())); }
 }

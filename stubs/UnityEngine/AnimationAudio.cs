@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	public class AnimationClip : Object
@@ -56,8 +56,6 @@ namespace UnityEngine
 				return s;
 			}
 		}
-
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 
@@ -115,14 +113,12 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public float time;
 		public bool isPlaying { get; private set; }
-		/// <summary>The last clip started by PlayOneShot (the stand-in's record of one-shot sounds).</summary>
-		public AudioClip lastOneShot;
 
 		public AudioSource() { live.Add(this); }
 
 		public void Play() { isPlaying = true; time = 0; }
 		public void Stop() { isPlaying = false; time = 0; }
-		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
+		public void PlayOneShot(AudioClip c, float volumeScale) { }
 
 		internal static void StepAll(float dt)
 		{

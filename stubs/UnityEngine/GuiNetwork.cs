@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft }
+	public enum TextAnchor { LowerLeft = 6 }
 	public enum FontStyle { Normal }
 
 	public class GUIStyle
@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { labels.Add(new KeyValuePair<Rect, string>(position, text)); }
 	}
 
-	public enum RPCMode { Server = 0, Others = 1, All = 2, AllBuffered = 6 }
+	public enum RPCMode { Others = 1, All = 2, AllBuffered = 6 }
 	public enum NetworkDisconnection { }
 	public enum NetworkConnectionError { NoError = 0 }
 
@@ -58,15 +58,11 @@ namespace UnityEngine
 	{
 		public static string incomingPassword = string.Empty;
 		public static bool isServer { get; private set; }
-		public static int port { get; private set; }
-		public static int maxConnections { get; private set; }
 		public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }
 
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
 		{
 			isServer = true;
-			port = listenPort;
-			maxConnections = connections;
 			Engine.SendToAll("OnServerInitialized");
 			return NetworkConnectionError.NoError;
 		}
@@ -76,13 +72,11 @@ namespace UnityEngine
 		public static void Disconnect(int timeout)
 		{
 			isServer = false;
-			port = 0;
 		}
 
 		internal static void Reset()
 		{
 			isServer = false;
-			port = 0;
 			incomingPassword = string.Empty;
 		}
 	}

@@ -7,16 +7,10 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Escape = 27,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		Menu = 319,
-		Mouse0 = 323, Mouse1, Mouse2,
+		Escape = 27, F = 102, Menu = 319,
 		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-		JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9,
-		JoystickButton10, JoystickButton11, JoystickButton12, JoystickButton13, JoystickButton14,
-		JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19
+		JoystickButton5, JoystickButton6, JoystickButton7,
+		JoystickButton12 = 342, JoystickButton13, JoystickButton14, JoystickButton15
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended }
@@ -126,19 +120,7 @@ namespace UnityEngine
 		/// <summary>Unity's name of a key, as GetKey(string) takes it.</summary>
 		public static string KeyName(KeyCode key)
 		{
-			if (key >= KeyCode.JoystickButton0 && key <= KeyCode.JoystickButton19) return "joystick button " + (key - KeyCode.JoystickButton0);
-			if (key >= KeyCode.A && key <= KeyCode.Z) return ((char)key).ToString();
-			if (key >= KeyCode.Alpha0 && key <= KeyCode.Alpha9) return ((char)key).ToString();
-			switch (key)
-			{
-				case KeyCode.UpArrow: return "up";
-				case KeyCode.DownArrow: return "down";
-				case KeyCode.LeftArrow: return "left";
-				case KeyCode.RightArrow: return "right";
-				case KeyCode.Mouse0: return "mouse 0";
-				case KeyCode.Mouse1: return "mouse 1";
-				case KeyCode.Mouse2: return "mouse 2";
-			}
+			if (key >= KeyCode.JoystickButton0) return "joystick button " + (key - KeyCode.JoystickButton0);
 			return key.ToString().ToLowerInvariant();
 		}
 	}

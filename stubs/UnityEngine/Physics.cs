@@ -47,9 +47,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public bool isKinematic;
-		public bool useGravity = true;
 
 		public void MovePosition(Vector3 p) { transform.position = p; }
 		public void MoveRotation(Quaternion r) { transform.rotation = r; }
@@ -95,8 +93,6 @@ namespace UnityEngine
 				Rigidbody rb = go.GetComponent<Rigidbody>();
 				if (rb == null || rb.isKinematic || !go.activeInHierarchy) continue;
 				go.transform.position += rb.velocity * dt;
-				if (rb.angularVelocity.sqrMagnitude > 0)
-					go.transform.rotation = Quaternion.Euler(rb.angularVelocity * (dt * Mathf.Rad2Deg)) * go.transform.rotation;
 			}
 			HashSet<long> now = new HashSet<long>();
 			List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();

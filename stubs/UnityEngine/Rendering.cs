@@ -108,9 +108,8 @@ namespace UnityEngine
 
 	public static class StaticBatchingUtility
 	{
-		/// <summary>Unity merges the meshes under staticBatchRoot; the stand-in has no meshes, so it keeps a count.</summary>
-		public static int combined;
-		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { combined += gos.Length; }
+		/// <summary>Unity merges the meshes under staticBatchRoot; the stand-in has no meshes.</summary>
+		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
 	}
 
 	public class Camera : Behaviour

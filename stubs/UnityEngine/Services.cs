@@ -263,7 +263,7 @@ namespace UnityEngine
 	public sealed class RPC : Attribute { }
 
 	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1 }
+	public enum HideFlags { HideInHierarchy = 1 }
 }
 
 namespace UnityEditor

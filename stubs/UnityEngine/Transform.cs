@@ -43,7 +43,6 @@ namespace UnityEngine
 
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public int childCount { get { return children.Count; } }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Transform Find(string path)

@@ -10,7 +10,6 @@ namespace Drakkar.TextBox
 	public class CCText : MonoBehaviour
 	{
 		public string Text = string.Empty;
-		public CCFont Font;
 		public StringBuilder StringBuilder;
 
 		internal string ShownText = string.Empty;
