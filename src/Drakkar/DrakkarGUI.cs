@@ -68,7 +68,7 @@ namespace Drakkar
 		/// </summary>
 		public DrakkarSprite[] GetSpriteArray(string first, int count)
 		{
-			int start = Sprites.FindIndex(s => s.Name == first);
+			int start = Sprites.FindIndex(delegate(DrakkarSprite s) { return s.Name == first; });
 			return Sprites.GetRange(start, count).ToArray();
 		}
 
