@@ -38,7 +38,10 @@ public class MenuTests
 		Assert.True(Achievements.achievements[(int)ACHIEVEMENTS.track1]);
 		Assert.False(MainMenu_SC.instance.iconList[5].Lock.activeSelf);
 
-		Host.Run("tap Yes");
+		// Back closes the alert only: the level select under it had no focus.
+		Host.Run("key escape");
+		Assert.False(Confirm_SC.visible);
+		Assert.True(MainMenu_SC.instance.LevelGroup.activeSelf);
 		Assert.True(D_DrakkarGUI.Table["SelectLevelGUI"].Focus);
 		Assert.Equal(new string('0', 10), PlayerPrefs.GetString("LockedTracks"));
 	}

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace Drakkar
 {
 	/// <summary>
-	/// The registry of the GUIs in the scene: by name, the race's main GUI and the one last shown or
-	/// focused.
+	/// The registry of the GUIs in the scene: by name, the race's main GUI and the one last focused.
 	/// </summary>
 	public static class D_DrakkarGUI
 	{

@@ -78,7 +78,6 @@ namespace Drakkar
 			visible = true;
 			alpha = 1f;
 			gameObject.SetActive(true);
-			D_DrakkarGUI.currentGUI = this;
 			if (ShowAnim != string.Empty && animation && animation[ShowAnim] != null)
 				animation.Play(ShowAnim);
 		}
