@@ -34,7 +34,7 @@ public class FrameworkTests
 	}
 
 	[Fact]
-	public void ConfirmSendsTheOwnersMessageOnYesAndNoOnNoOrBack()
+	public void ConfirmSendsTheOwnersMessageOnYesAndNoOnNoOrBackAndOutlivesTheLastFade()
 	{
 		BuildConfirm();
 		State_Controller sc = owner.GetComponent<State_Controller>();
@@ -53,6 +53,12 @@ public class FrameworkTests
 		Confirm_SC.Show("Sure?", sc, "go");
 		Host.Run("key escape");
 		Assert.Equal(new[] { "go", "NO", "NO" }, owner.got);
+
+		// Asked again during the last answer's fade-out, it stays shown past that fade's end.
+		Confirm_SC.Show("Sure?", sc, "go");
+		Engine.Frames(20);
+		Host.Touch("Yes", 0.5f);
+		Assert.Equal(new[] { "go", "NO", "NO", "go" }, owner.got);
 	}
 
 	[Fact]

@@ -23,6 +23,7 @@ namespace Drakkar
 		internal float alpha = 1f;
 		private bool focus = true;
 		private bool shown;
+		private int shows;
 
 		public bool Focus
 		{
@@ -75,6 +76,7 @@ namespace Drakkar
 		public void Show()
 		{
 			shown = true;
+			shows++;
 			visible = true;
 			alpha = 1f;
 			gameObject.SetActive(true);
@@ -99,10 +101,14 @@ namespace Drakkar
 				Hide();
 		}
 
+		/// <summary>
+		/// A fade that a later Show overtakes leaves the GUI shown.
+		/// </summary>
 		public void FadeOut(float t, bool disable)
 		{
-			Tweener.LerpCallGUI(this, delegate(float f) { alpha = 1f - f; }, delegate(float f) {
-				if (disable)
+			int at = shows;
+			Tweener.LerpCallGUI(this, delegate(float f) { if (at == shows) alpha = 1f - f; }, delegate(float f) {
+				if (disable && at == shows)
 					Hide();
 			}, t, null);
 		}
