@@ -104,6 +104,18 @@ public class CustomizeCar : MonoBehaviour
 		Car.Awake();
 		Car.Customization.CopyFrom( Player.SaveGame.Customization );
 		Car.CustomizeAll();
+
+		// The selection, swatches and name of the look just loaded, as Start leaves them, not the
+		// last visit's.
+		selectedButton = lastSelectedButton = 0;
+		selButton = gui.SpriteTable[ "Color1" ];
+		selectionType = SELECTIONTYPE.COLOR2;
+		currentSel = Car.Customization.Color2;
+		ScrollingBar();
+		selectionType = SELECTIONTYPE.COLOR1;
+		currentSel = Car.Customization.Color1;
+		ScrollingBar();
+		UpdateCarName();
 		MainMenu_SC.instance.audioM.PlaySound( Garage, 2 );
 	}
 

@@ -99,6 +99,28 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AfterBackTheGarageReopensOnTheSavedLooksSelectionAndName()
+	{
+		NewMenu();
+		Host.Run("tap Play");
+		Host.Run("tap Track1");
+		Engine.Frames(20);
+		Host.Run("tap Type");
+		Host.Run("slide cursor 0.5");
+		Host.Run("tap Prop");
+		Host.Run("slide cursor 1");
+		Assert.Equal("Truck", Host.FindSprite("CarName").Text);
+		Host.Run("tap Back");
+		Engine.Frames(80);
+
+		Host.Run("tap Track1");
+		Engine.Frames(20);
+		Assert.Equal("Buggy", Host.FindSprite("CarName").Text);
+		Host.Run("tap Confirm");
+		Assert.Equal(0, Player.SaveGame.Customization.MonkeyProp);
+	}
+
+	[Fact]
 	public void TheAchievementsListCountsScrollsShowsTheLeaderboardAndGivesBackTheFocus()
 	{
 		NewMenu();
