@@ -20,6 +20,7 @@ public class MainMenu_SM : StateMachine
 	private DrakkarSprite s_Play, s_Multiplayer, s_Options, s_Achievements, s_LevelsBack;
 	private Scroll2DViewport viewport;
 	private bool tapping;
+	private int padSlot, padTrack;
 
 	void Awake()
 	{
@@ -163,6 +164,7 @@ public class MainMenu_SM : StateMachine
 		s_LevelsBack = levelGUI.GetSprite("LevelsBack");
 		levelGUI.Show();
 		levelGUI.Focus = true;
+		padTrack = -1;
 
 		mm.CheckUnlockedLevels();
 		mm.SetupLevelPanel();
@@ -189,24 +191,45 @@ public class MainMenu_SM : StateMachine
 			tapping = false;
 			if (Vector2.Distance(mm.oldTouch, Input.mousePosition) < 10f &&
 				Physics.Raycast(mm.LevelGroup.camera.ScreenPointToRay(Input.mousePosition), out hit, 100f, mm.GUIMask))
+				PickTrack(hit.collider.GetComponent<TrackIconGenerator>());
+		}
+
+		// The pad moves a selection over the shown page's icons (left and right turn the page);
+		// its confirm picks the selected track as a tap does.
+		if (DrakkarJoypad.JoyPad)
+		{
+			if (DrakkarJoypad.GetUp())
+				padSlot = (padSlot + 5) % 6;
+			if (DrakkarJoypad.GetDown())
+				padSlot = (padSlot + 1) % 6;
+			int pick = Mathf.Min(viewport.Page * 6 + padSlot, mm.iconList.Length - 1);
+			if (pick != padTrack)
 			{
-				TrackIconGenerator icon = hit.collider.GetComponent<TrackIconGenerator>();
-				if (icon && !Player.LockedTracks[icon.index])
-				{
-					mm.PlayClick();
-					mm.deselectTrack();
-					icon.Select();
-					Player.SaveGame.CurrentLevel = icon.index;
-					levelGUI.Focus = false;
-					Tweener.DelayCall(mm, OpenGarage, 0.3f);
-				}
+				mm.deselectTrack();
+				mm.iconList[pick].Select();
+				padTrack = pick;
 			}
+			if (DrakkarJoypad.GetConfirm())
+				PickTrack(mm.iconList[pick]);
 		}
 
 		if (DrakkarInput.Button(s_LevelsBack) || DrakkarInput.GetBack() || DrakkarJoypad.GetBack())
 		{
 			mm.PlayClick();
 			Change_State((byte)STATES.MENU);
+		}
+	}
+
+	void PickTrack(TrackIconGenerator icon)
+	{
+		if (icon && !Player.LockedTracks[icon.index])
+		{
+			mm.PlayClick();
+			mm.deselectTrack();
+			icon.Select();
+			Player.SaveGame.CurrentLevel = icon.index;
+			levelGUI.Focus = false;
+			Tweener.DelayCall(mm, OpenGarage, 0.3f);
 		}
 	}
 

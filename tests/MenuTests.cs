@@ -149,19 +149,45 @@ public class MenuTests
 		Assert.True(D_DrakkarGUI.Table["MainMenu"].Focus);
 	}
 
+	static void Push(string axis, float value)
+	{
+		Input.SetAxis(axis, value);
+		Engine.Frame();
+		Input.SetAxis(axis, 0f);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void APadSelectsATrackOnTheShownPageAndOpensItUnlessItIsLocked()
+	{
+		NewMenu();
+		Input.SetJoystickNames("Gamepad");
+		Engine.Frames(60);
+		Host.Run("tap Play");
+		TrackIconGenerator[] icons = MainMenu_SC.instance.iconList;
+		Push("Horizontal", 1f);
+		Assert.True(icons[6].Selector.activeSelf && !icons[0].Selector.activeSelf);
+		Host.Run("key joystick button 0");
+		Engine.Frames(20);
+		Assert.False(MainMenu_SC.instance.CustomizationGroup.activeSelf);
+
+		Push("Horizontal", -1f);
+		Push("Vertical", 1f);
+		Assert.True(icons[1].Selector.activeSelf && !icons[0].Selector.activeSelf);
+		Host.Run("key joystick button 0");
+		Engine.Frames(20);
+		Assert.True(MainMenu_SC.instance.CustomizationGroup.activeSelf);
+		Assert.Equal(1, Player.SaveGame.CurrentLevel);
+	}
+
 	[Fact]
 	public void APadMovesTheMenusSelectionAndConfirmsIt()
 	{
 		NewMenu();
 		Input.SetJoystickNames("Gamepad");
 		Engine.Frames(60);
-		for (int i = 0; i < 2; i++)
-		{
-			Input.SetAxis("Vertical", 1f);
-			Engine.Frame();
-			Input.SetAxis("Vertical", 0f);
-			Engine.Frame();
-		}
+		Push("Vertical", 1f);
+		Push("Vertical", 1f);
 		Assert.Equal(2, D_DrakkarGUI.Table["MainMenu"].currentSelected);
 		Host.Run("key joystick button 0");
 		Assert.True(D_DrakkarGUI.Table["Options"].gameObject.activeSelf);
