@@ -60,7 +60,19 @@ namespace Example
 					Input.SetAxis(a[0], float.Parse(a[1], CultureInfo.InvariantCulture));
 					return string.Empty;
 				case "joystick":
-					if (arg == "none") Input.SetJoystickNames();
+					// A MOGA is no joystick name: the plugin's manager, kept across scenes, says it is connected.
+					if (arg.StartsWith("MOGA"))
+					{
+						if (!Moga_ControllerManager.instance)
+							Engine.BuildAssets(delegate { Moga_ControllerManager.instance = new GameObject("MOGA").AddComponent<Moga_ControllerManager>(); });
+						Moga_ControllerManager.instance.connected = true;
+						Moga_ControllerManager.instance.mogaPro = arg.EndsWith("pro");
+					}
+					else if (arg == "none")
+					{
+						Input.SetJoystickNames();
+						if (Moga_ControllerManager.instance) Moga_ControllerManager.instance.connected = false;
+					}
 					else Input.SetJoystickNames(arg);
 					return string.Empty;
 				case "tilt":

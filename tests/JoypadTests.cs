@@ -1,3 +1,4 @@
+using Example;
 using UnityEngine;
 using Xunit;
 
@@ -103,5 +104,43 @@ public class JoypadTests
 		Input.SetAxis("Vertical", -0.9f);
 		Assert.True(DrakkarJoypad.GetUp());
 		Assert.True(DrakkarJoypad.GetStickUp());
+	}
+
+	[Fact]
+	public void TheHostsMogaIsDetectedReadThroughItsKeyMapAndLostOnNone()
+	{
+		Detect();
+		Host.Run("joystick MOGA pro");
+		Engine.Frames(60);
+		Assert.Equal(DrakkarJoypad.CONTROLLERS.MOGA, DrakkarJoypad.CurrentController);
+		Assert.True(DrakkarJoypad.JoyPad && DrakkarJoypad.Pro_Controller);
+
+		Press("joystick button 7");
+		Assert.True(DrakkarJoypad.Pause());
+		Assert.False(DrakkarJoypad.GetUp());
+		Press("joystick button 12");
+		Assert.True(DrakkarJoypad.GetUp());
+		Press("joystick button 1");
+		Engine.Frame();
+		Assert.True(DrakkarJoypad.GetBack());
+		Press("joystick button 6");
+		Engine.Frame();
+		Assert.True(DrakkarJoypad.GetConfirm());
+		Input.SetKey("joystick button 14", true);
+		Input.SetAxis("Axis4", 0.75f);
+		Engine.Frame();
+		Vector2 v = Vector2.zero;
+		DrakkarJoypad.GetLS_Dir(ref v);
+		Assert.Equal(-1f, v.x);
+		DrakkarJoypad.GetRS(ref v);
+		Assert.Equal(0.5f, v.x, 4);
+
+		Host.Run("joystick none");
+		Engine.Frames(60);
+		Assert.Equal(DrakkarJoypad.CONTROLLERS.NONE, DrakkarJoypad.CurrentController);
+		Host.Run("joystick MOGA");
+		Engine.Frames(60);
+		Assert.True(DrakkarJoypad.JoyPad && !DrakkarJoypad.Pro_Controller);
+		Host.Run("joystick none");
 	}
 }
