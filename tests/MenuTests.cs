@@ -47,6 +47,28 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheLevelSelectsDotsShowItsPagesAndFollowADrag()
+	{
+		NewMenu();
+		Host.Run("tap Play");
+		Engine.Frame();
+		Assert.Equal(1, Host.FindSprite("Page1").CurrentState);
+		Assert.True(Host.FindSprite("Page2") != null && Host.FindSprite("Page3") == null);
+
+		// Dragged left by most of a page, the pages snap to the second one.
+		Vector3 p = new Vector3(Screen.width * 0.8f, Screen.height * 0.5f, 0);
+		Input.SetTouch(p, true);
+		Engine.Frame();
+		p.x -= Screen.width * 0.6f;
+		Input.SetTouch(p, true);
+		Engine.Frame();
+		Input.SetTouch(p, false);
+		Engine.Frames(2);
+		Assert.Equal(0, Host.FindSprite("Page1").CurrentState);
+		Assert.Equal(1, Host.FindSprite("Page2").CurrentState);
+	}
+
+	[Fact]
 	public void ATrackIconShowsTheSavedResult()
 	{
 		NewMenu();
