@@ -38,9 +38,34 @@ public class MenuTests
 		Assert.True(Achievements.achievements[(int)ACHIEVEMENTS.track1]);
 		Assert.False(MainMenu_SC.instance.iconList[5].Lock.activeSelf);
 
-		Host.Run("tap Yes");
+		// Back closes the alert only: the level select under it had no focus.
+		Host.Run("key escape");
+		Assert.False(Confirm_SC.visible);
+		Assert.True(MainMenu_SC.instance.LevelGroup.activeSelf);
 		Assert.True(D_DrakkarGUI.Table["SelectLevelGUI"].Focus);
 		Assert.Equal(new string('0', 10), PlayerPrefs.GetString("LockedTracks"));
+	}
+
+	[Fact]
+	public void TheLevelSelectsDotsShowItsPagesAndFollowADrag()
+	{
+		NewMenu();
+		Host.Run("tap Play");
+		Engine.Frame();
+		Assert.Equal(1, Host.FindSprite("Page1").CurrentState);
+		Assert.True(Host.FindSprite("Page2") != null && Host.FindSprite("Page3") == null);
+
+		// Dragged left by most of a page, the pages snap to the second one.
+		Vector3 p = new Vector3(Screen.width * 0.8f, Screen.height * 0.5f, 0);
+		Input.SetTouch(p, true);
+		Engine.Frame();
+		p.x -= Screen.width * 0.6f;
+		Input.SetTouch(p, true);
+		Engine.Frame();
+		Input.SetTouch(p, false);
+		Engine.Frames(2);
+		Assert.Equal(0, Host.FindSprite("Page1").CurrentState);
+		Assert.Equal(1, Host.FindSprite("Page2").CurrentState);
 	}
 
 	[Fact]
@@ -96,6 +121,28 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AfterBackTheGarageReopensOnTheSavedLooksSelectionAndName()
+	{
+		NewMenu();
+		Host.Run("tap Play");
+		Host.Run("tap Track1");
+		Engine.Frames(20);
+		Host.Run("tap Type");
+		Host.Run("slide cursor 0.5");
+		Host.Run("tap Prop");
+		Host.Run("slide cursor 1");
+		Assert.Equal("Truck", Host.FindSprite("CarName").Text);
+		Host.Run("tap Back");
+		Engine.Frames(80);
+
+		Host.Run("tap Track1");
+		Engine.Frames(20);
+		Assert.Equal("Buggy", Host.FindSprite("CarName").Text);
+		Host.Run("tap Confirm");
+		Assert.Equal(0, Player.SaveGame.Customization.MonkeyProp);
+	}
+
+	[Fact]
 	public void TheAchievementsListCountsScrollsShowsTheLeaderboardAndGivesBackTheFocus()
 	{
 		NewMenu();
@@ -124,19 +171,45 @@ public class MenuTests
 		Assert.True(D_DrakkarGUI.Table["MainMenu"].Focus);
 	}
 
+	static void Push(string axis, float value)
+	{
+		Input.SetAxis(axis, value);
+		Engine.Frame();
+		Input.SetAxis(axis, 0f);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void APadSelectsATrackOnTheShownPageAndOpensItUnlessItIsLocked()
+	{
+		NewMenu();
+		Input.SetJoystickNames("Gamepad");
+		Engine.Frames(60);
+		Host.Run("tap Play");
+		TrackIconGenerator[] icons = MainMenu_SC.instance.iconList;
+		Push("Horizontal", 1f);
+		Assert.True(icons[6].Selector.activeSelf && !icons[0].Selector.activeSelf);
+		Host.Run("key joystick button 0");
+		Engine.Frames(20);
+		Assert.False(MainMenu_SC.instance.CustomizationGroup.activeSelf);
+
+		Push("Horizontal", -1f);
+		Push("Vertical", 1f);
+		Assert.True(icons[1].Selector.activeSelf && !icons[0].Selector.activeSelf);
+		Host.Run("key joystick button 0");
+		Engine.Frames(20);
+		Assert.True(MainMenu_SC.instance.CustomizationGroup.activeSelf);
+		Assert.Equal(1, Player.SaveGame.CurrentLevel);
+	}
+
 	[Fact]
 	public void APadMovesTheMenusSelectionAndConfirmsIt()
 	{
 		NewMenu();
 		Input.SetJoystickNames("Gamepad");
 		Engine.Frames(60);
-		for (int i = 0; i < 2; i++)
-		{
-			Input.SetAxis("Vertical", 1f);
-			Engine.Frame();
-			Input.SetAxis("Vertical", 0f);
-			Engine.Frame();
-		}
+		Push("Vertical", 1f);
+		Push("Vertical", 1f);
 		Assert.Equal(2, D_DrakkarGUI.Table["MainMenu"].currentSelected);
 		Host.Run("key joystick button 0");
 		Assert.True(D_DrakkarGUI.Table["Options"].gameObject.activeSelf);

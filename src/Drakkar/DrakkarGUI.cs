@@ -22,6 +22,7 @@ namespace Drakkar
 		internal bool visible;
 		private bool focus = true;
 		private bool shown;
+		private int shows;
 
 		public bool Focus
 		{
@@ -67,16 +68,16 @@ namespace Drakkar
 		/// </summary>
 		public DrakkarSprite[] GetSpriteArray(string first, int count)
 		{
-			int start = Sprites.FindIndex(s => s.Name == first);
+			int start = Sprites.FindIndex(delegate(DrakkarSprite s) { return s.Name == first; });
 			return Sprites.GetRange(start, count).ToArray();
 		}
 
 		public void Show()
 		{
 			shown = true;
+			shows++;
 			visible = true;
 			gameObject.SetActive(true);
-			D_DrakkarGUI.currentGUI = this;
 			if (ShowAnim != string.Empty && animation && animation[ShowAnim] != null)
 				animation.Play(ShowAnim);
 		}
@@ -98,10 +99,14 @@ namespace Drakkar
 				Hide();
 		}
 
+		/// <summary>
+		/// A fade that a later Show overtakes leaves the GUI shown.
+		/// </summary>
 		public void FadeOut(float t, bool disable)
 		{
+			int at = shows;
 			Tweener.LerpCallGUI(this, null, delegate(float f) {
-				if (disable)
+				if (disable && at == shows)
 					Hide();
 			}, t, null);
 		}
