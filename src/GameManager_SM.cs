@@ -1,4 +1,4 @@
-using System.Reflection;
+using System.Collections.Generic;
 using UnityEngine;
 using Drakkar;
 
@@ -62,36 +62,50 @@ public class GameManager_SM : StateMachine
 		hud = D_DrakkarGUI.MainGUI;
 		pauseGUI = D_DrakkarGUI.Table["Pause"];
 		s_PauseResume = pauseGUI.GetSprite("PauseResume");
-		// Every s_Name sprite field is the HUD's (or the pause menu's) sprite named Name.
-		foreach (FieldInfo f in typeof(GameManager_SC).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-		{
-			if (f.FieldType == typeof(DrakkarSprite))
-				f.SetValue(gm, hud.GetSprite(f.Name.Substring(2)) ?? pauseGUI.GetSprite(f.Name.Substring(2)));
-		}
+		gm.s_Missile = hud.GetSprite("Missile");
+		gm.s_Shock = hud.GetSprite("Shock");
+		gm.s_Shield = hud.GetSprite("Shield");
+		gm.s_Ammo = hud.GetSprite("Ammo");
+		gm.s_XButton = hud.GetSprite("XButton");
+		gm.s_YButton = hud.GetSprite("YButton");
+		gm.s_2P_Arrow = hud.GetSprite("2P_Arrow");
+		gm.s_Camera = hud.GetSprite("Camera");
+		gm.s_Highlighter = hud.GetSprite("Highlighter");
+		gm.s_Taunt = hud.GetSprite("Taunt");
+		gm.s_AButton = hud.GetSprite("AButton");
+		gm.s_PistaSX = hud.GetSprite("PistaSX");
+		gm.s_PistaDX = hud.GetSprite("PistaDX");
+		gm.s_PistaFill = hud.GetSprite("PistaFill");
+		gm.s_PistaPosition = hud.GetSprite("PistaPosition");
+		gm.s_Speed = hud.GetSprite("Speed");
+		gm.s_Time = hud.GetSprite("Time");
+		gm.s_GetReady = hud.GetSprite("GetReady");
+		gm.s_Go = hud.GetSprite("Go");
+		gm.s_Pause = hud.GetSprite("Pause");
+		gm.s_TutTitle = hud.GetSprite("TutTitle");
+		gm.s_TutText = hud.GetSprite("TutText");
+		gm.s_TutTouch = hud.GetSprite("TutTouch");
+		gm.s_Signal = hud.GetSprite("Signal");
+		gm.s_PauseQuit = pauseGUI.GetSprite("PauseQuit");
+		gm.s_PauseRetry = pauseGUI.GetSprite("PauseRetry");
+		gm.s_PauseOptions = pauseGUI.GetSprite("PauseOptions");
+		gm.s_PauseAchievements = pauseGUI.GetSprite("PauseAchievements");
 		foreach (string n in new string[] { "GetReady", "Go", "Hit", "Highlighter", "TutTitle", "TutText", "TutTouch", "Ammo", "XButton", "YButton", "AButton" })
 			hud.GetSprite(n).SetEnable(false);
 		gm.s_2P_Arrow.SetEnable(Player.Multiplayer);
 		gm.s_Signal.SetEnable(Player.Multiplayer);
 		gm._guiAnimation = hud.animation;
-		gm.ActiveMissiles = new System.Collections.Generic.List<Missile>();
+		gm.ActiveMissiles = new List<Missile>();
 		gm.NView = GetComponent<NetworkView>();
-		GameManager_SC.LowEngine = () => AllCars(c => c.MSG_LowerEngine());
-		GameManager_SC.PauseSounds = () => AllCars(c => c.MSG_PauseSound());
-		GameManager_SC.ResumeSounds = () => AllCars(c => c.MSG_ResumeSound());
-		GameManager_SC.VolumeSounds = () => AllCars(c => c.MSG_VolumeSound());
+		GameManager_SC.LowEngine = delegate() { foreach (Car_SC c in Car_SC.Cars) { if (c) c.MSG_LowerEngine(); } };
+		GameManager_SC.PauseSounds = delegate() { foreach (Car_SC c in Car_SC.Cars) { if (c) c.MSG_PauseSound(); } };
+		GameManager_SC.ResumeSounds = delegate() { foreach (Car_SC c in Car_SC.Cars) { if (c) c.MSG_ResumeSound(); } };
+		GameManager_SC.VolumeSounds = delegate() { foreach (Car_SC c in Car_SC.Cars) { if (c) c.MSG_VolumeSound(); } };
 		Car_SC.TheresAWinner = false;
 		Car_SC.Winner = -1;
 		Player.OtherCarFinished = false;
 		Resume_SC.visible = false;
 		DrakkarTime.SetPause(false);
-	}
-
-	static void AllCars(System.Action<Car_SC> a)
-	{
-		foreach (Car_SC c in Car_SC.Cars)
-		{
-			if (c) a(c);
-		}
 	}
 
 	void Init_StateUpdate()
@@ -127,7 +141,10 @@ public class GameManager_SM : StateMachine
 		if (RoadBuilder.instance.Partenza && RoadBuilder.instance.Partenza.playing) return;
 		gm.s_GetReady.SetEnable(false);
 		gm.s_Go.SetEnable(true);
-		AllCars(c => c.canRun = true);
+		foreach (Car_SC c in Car_SC.Cars)
+		{
+			if (c) c.canRun = true;
+		}
 		Change_State((byte)STATES.RUN);
 	}
 
