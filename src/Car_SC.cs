@@ -1528,6 +1528,7 @@ public class Car_SC : State_Controller
 		_audioM.SetVolume((int)SOUND_CHANNEL.NOS, Player.SaveGame.Options.Sfx * Sounds.NOS.Volume);
 		_audioM.SetVolume(Car_Sounds.SKIDS, Player.SaveGame.Options.Sfx * Sounds.Skids.Volume);
 		_audioM.SetVolume(Car_Sounds.OFFROAD, Player.SaveGame.Options.Sfx * Sounds.Offroad.Volume);
+		_audioM.SetVolume((int)SOUND_CHANNEL.FAF, Player.SaveGame.Options.Sfx);
 	}
 	
 	public void MSG_PlaySkidSound () {

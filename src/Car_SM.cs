@@ -54,6 +54,7 @@ public class Car_SM : StateMachine
 		Car_SC.SortedCars[car.PlayerNumber] = car;
 		car.Builder = RoadBuilder.instance;
 		car._audioM = new AudioManager(gameObject, 5);
+		car._audioM.SetVolume((int)SOUND_CHANNEL.FAF, Player.SaveGame.Options.Sfx);
 		car.Shield = car._transform.FindChild("Shield").gameObject;
 		car.ShieldMaterial = car.Shield.renderer.material;
 		car.shieldSound = car.Shield.audio;
@@ -100,6 +101,9 @@ public class Car_SM : StateMachine
 
 	void Drive()
 	{
+		// The pause menu and the tutorials hold the race: no control works.
+		if (DrakkarTime.Pause)
+			return;
 		// With no player's car racing, PlayerPosition is past the list and Car_SC.ChasingSpeed
 		// would read SortedCars there while a car is still chasing.
 		if (Car_SC.PlayerPosition >= GameManager_SC.CarsNumber)
@@ -189,11 +193,12 @@ public class Car_SM : StateMachine
 	}
 
 	/// <summary>
-	/// An obstacle (a trigger on layer 13) slows the car, unless it is ghosting.
+	/// An obstacle (a trigger on layer 13) slows the car, unless it is ghosting; the car's
+	/// stability (AntiRoll and AeroLift) saves part of the loss.
 	/// </summary>
 	void OnTriggerEnter(Collider coll)
 	{
 		if (coll.gameObject.layer == 13 && car._gameObject.layer == Car_SC.CARS_LAYER)
-			car._rigidbody.velocity *= 1f - car.ObstacleSpeedReduction;
+			car._rigidbody.velocity *= 1f - car.ObstacleSpeedReduction * (1f - (car.EngineConfig.AntiRoll + car.EngineConfig.AeroLift) * ResourcesList.instance.StabilityHitCut);
 	}
 }

@@ -155,6 +155,8 @@ public class GameManager_SM : StateMachine
 
 	void Run_StateUpdate()
 	{
+		// A tutorial holds the HUD's buttons, even on the touch that dismisses it.
+		bool held = DrakkarTime.Pause;
 		if (gm.showingTutorial)
 		{
 			gm.DismissTutorial();
@@ -168,8 +170,11 @@ public class GameManager_SM : StateMachine
 		gm.SortMissiles();
 		gm.UpdateCarGUI();
 		gm.HandlePause();
-		gm.HandleCameraSwitch();
-		gm.HandleMultiplayerTaunt();
+		if (!held)
+		{
+			gm.HandleCameraSwitch();
+			gm.HandleMultiplayerTaunt();
+		}
 		gm.MultiplayerClientUpdate();
 		gm.ProcessGPGMessages();
 		if (car.finished) Change_State((byte)STATES.END);
@@ -290,7 +295,9 @@ public class GameManager_SM : StateMachine
 			if ((STATES)current_state == STATES.RUN && !gm.showingTutorial) Change_State((byte)STATES.PAUSE);
 			break;
 		case "tutBonus":
-			ShowTutorial(TUTORIALS.BONUSES, gm.s_Missile);
+			// The button of the bonus the followed car holds.
+			ROAD_BONUS b = Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].currentBonus;
+			ShowTutorial(TUTORIALS.BONUSES, b == ROAD_BONUS.WAVE ? gm.s_Shock : b == ROAD_BONUS.SHIELD ? gm.s_Shield : gm.s_Missile);
 			break;
 		case "tutWarning":
 			ShowTutorial(TUTORIALS.WARNING, null);
@@ -329,6 +336,7 @@ public class GameManager_SM : StateMachine
 		}
 		else
 		{
+			Player.Save();
 			gm.MP_GoToMenu();
 			gm.Disconnect();
 			Player.Connected = false;

@@ -60,7 +60,8 @@ public class Impact : MonoBehaviour
 			away.y = 0f;
 			car._transform.position += away.normalized * Push;
 			car.hitByMissile = true;
-			if (!owner)
+			// Nothing a car does after its finish counts.
+			if (!owner || owner.finished)
 				continue;
 			owner.hitCars++;
 			if (owner.PlayerNumber == Player.LocalPlayer)

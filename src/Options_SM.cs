@@ -84,10 +84,12 @@ public class Options_SM : StateMachine
 	{
 		if (msg == "resetGame")
 		{
-			// A cleared save: Init loads it again from nothing.
+			// A cleared save: Init loads it again from nothing; a race in progress keeps its track.
+			int level = Player.SaveGame.CurrentLevel;
 			PlayerPrefs.DeleteAll();
 			Player.TrackPosition = null;
 			Player.Init();
+			Player.SaveGame.CurrentLevel = level;
 			Player.Save();
 		}
 		else if (msg == "resetTutorials")

@@ -17,6 +17,10 @@ public class ResourcesList : ScriptableObject
 	public string[] FoeNames;
 	public float SkillStep;
 	public int[] SkillCosts;
+	/// <summary>
+	/// The share of an obstacle's speed loss each unit of a car's AntiRoll plus AeroLift saves.
+	/// </summary>
+	public float StabilityHitCut;
 
 	public static void Load()
 	{

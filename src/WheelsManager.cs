@@ -84,7 +84,9 @@ public class WheelsManager : MonoBehaviour
 		distanceFromPath = Mathf.Abs(relativeDistanceFromPath);
 		carPos = onPath + node._transform.right * Mathf.Clamp(relativeDistanceFromPath, -ROAD_HALF_WIDTH, ROAD_HALF_WIDTH);
 		Car_T.position = carPos;
-		Car_T.rotation = Quaternion.Euler(-Mathf.Asin(node.forward.y) * Mathf.Rad2Deg, Car_T.eulerAngles.y + Mathf.Clamp(Car.steering, -10f, 10f) * e.Grip * TURN_RATE * dt, 0f);
+		// A car turns only as it moves.
+		float turn = Velocity > 0f ? Mathf.Clamp(Car.steering, -10f, 10f) * e.Grip * TURN_RATE * dt : 0f;
+		Car_T.rotation = Quaternion.Euler(-Mathf.Asin(node.forward.y) * Mathf.Rad2Deg, Car_T.eulerAngles.y + turn, 0f);
 		Car._rigidbody.velocity = Car_T.forward * Velocity;
 
 		if (distanceFromPath > ROAD_HALF_WIDTH) Car.MSG_PlayOffroadSound(); else Car.MSG_StopOffroadSound();

@@ -159,6 +159,16 @@ public class CarTests
 		Frames(60);
 		Assert.Null(cars[1].missile);
 		Assert.Equal(1, cars[1].hitCars);
+
+		// Nothing a car does after its finish counts: its wave hits, but not for it.
+		Place(cars[0], RoadBuilder.instance.Path.Length - 150f, 0f);
+		cars[0].canRun = true;
+		Frames(2);
+		Place(cars[3], RoadBuilder.instance.Path.Length - 148f, 3f);
+		cars[0].DoWave();
+		Frames(2);
+		Assert.True(cars[0].finished && cars[3].hitByMissile);
+		Assert.Equal(0, cars[0].hitCars + Player.SaveGame.TotalCombat);
 	}
 
 	[Fact]
@@ -186,10 +196,33 @@ public class CarTests
 		Frames(2);
 		Box(160f);
 		Frames(20);
-		Assert.InRange(car.WheelSet.Velocity, 15f, 22f);
+		float slowed = car.WheelSet.Velocity;
+		Assert.InRange(slowed, 15f, 22f);
 		Assert.Equal(1, car.obstaclesHit);
 		Assert.Equal(1, Player.SaveGame.TotalObstacles);
 		Assert.True(GameManager_SC.instance.hitVFXDuration > 0f);
+
+		// More Stability loses less speed on the same hit.
+		Player.SaveGame.Skills.Stability = 1f;
+		car.ConfigureCar();
+		Place(car, 150f, 0f);
+		car._rigidbody.velocity = car._transform.forward * 30f;
+		Frames(22);
+		Assert.Equal(2, car.obstaclesHit);
+		Assert.True(car.WheelSet.Velocity > slowed + 2f);
+	}
+
+	[Fact]
+	public void ACarTurnsOnlyAsItMoves()
+	{
+		Race(true);
+		Host.Run("tilt -1");
+		float heading = cars[0]._transform.eulerAngles.y;
+		Frames(60);
+		Assert.Equal(heading, cars[0]._transform.eulerAngles.y);
+		cars[0].canRun = true;
+		Frames(60);
+		Assert.NotEqual(heading, cars[0]._transform.eulerAngles.y);
 	}
 
 	[Fact]

@@ -158,11 +158,20 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void PauseStopsTheRaceAndResumeOrRetryGoesOn()
+	public void PauseAndTutorialsHoldTheRaceAndItsControlsAndResumeOrRetryGoesOn()
 	{
-		GameManager_SC gm = Race(0, false);
-		Engine.Frames(250);
+		GameManager_SC gm = Race(0, true);
+		Engine.Frames(340);
+		// The touch on Camera that dismisses the tutorial does not switch the view.
+		string views = Camera_SC.AdvancedView + " " + Camera_SC.FPView;
+		Host.Touch("Camera", 0.5f);
+		Assert.False(gm.showingTutorial);
+		Assert.Equal(views, Camera_SC.AdvancedView + " " + Camera_SC.FPView);
+		Followed().GetBonus(ROAD_BONUS.MISSILE);
+		int ammo = Followed().currentAmmo;
 		Host.Touch("Pause", 0.5f);
+		Host.Touch("Missile", 0.5f);
+		Assert.Equal(ammo, Followed().currentAmmo);
 		Assert.True(Gui("Pause").gameObject.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		float time = gm.RaceTime, length = Followed().lengthFromStart;
@@ -173,6 +182,8 @@ public class RaceTests
 		Assert.False(Gui("Pause").gameObject.activeSelf);
 		Engine.Frames(20);
 		Assert.True(gm.RaceTime > time && Followed().lengthFromStart > length);
+		Host.Touch("Missile", 0.5f);
+		Assert.Equal(ammo - 1, Followed().currentAmmo);
 
 		Host.Run("key escape");
 		Host.Touch("PauseRetry", 0.5f);
@@ -184,17 +195,11 @@ public class RaceTests
 	[Fact]
 	public void OptionsToggleAndSaveAskBeforeResettingAndGiveBackTheFocus()
 	{
-		Race(0, false);
+		Race(2, false);
 		Engine.Frames(250);
 		Host.Run("key escape");
 		Host.Touch("PauseOptions", 0.5f);
 		Assert.False(Gui("Pause").Focus);
-		Host.Touch("Sfx", 0.5f);
-		Host.Touch("Tilt", 0.5f);
-		Assert.Equal(0f, Player.SaveGame.Options.Sfx);
-		Assert.True(Player.SaveGame.Options.TiltToSteer);
-		Assert.Equal(0f, PlayerPrefs.GetFloat("Options.Sfx", 1f));
-
 		Host.Touch("ResetTutorials", 0.5f);
 		Host.Touch("No", 0.5f);
 		Assert.True(Player.Tutorials[(int)TUTORIALS.RACING]);
@@ -209,7 +214,17 @@ public class RaceTests
 		Host.Touch("ResetGame", 0.5f);
 		Host.Touch("Yes", 0.5f);
 		Assert.Equal(0, Player.SaveGame.Skills.Bananas);
+		// The race in progress keeps its track.
+		Assert.Equal(2, Player.SaveGame.CurrentLevel);
 		Engine.Frames(15);
+
+		// Sfx off silences the cars' one-shot channel too, in this race and the next.
+		Host.Touch("Sfx", 0.5f);
+		Host.Touch("Tilt", 0.5f);
+		Assert.Equal(0f, Player.SaveGame.Options.Sfx);
+		Assert.True(Player.SaveGame.Options.TiltToSteer);
+		Assert.Equal(0f, PlayerPrefs.GetFloat("Options.Sfx", 1f));
+		Assert.Equal(0f, Followed()._audioM.AudioChannel[(int)SOUND_CHANNEL.FAF].volume);
 
 		Host.Touch("Back", 0.5f);
 		Assert.False(Gui("Options").gameObject.activeSelf);
@@ -219,5 +234,35 @@ public class RaceTests
 		Engine.Frames(90);
 		Host.Touch("TutText", 0.5f);
 		Assert.Equal(1f, Time.timeScale);
+		Host.Run("key escape");
+		Host.Touch("PauseRetry", 0.5f);
+		Engine.Frame();
+		Assert.Equal(0f, Followed()._audioM.AudioChannel[(int)SOUND_CHANNEL.FAF].volume);
+	}
+
+	[Fact]
+	public void TheBonusTutorialPointsAtTheButtonOfTheBonusHeld()
+	{
+		GameManager_SC gm = Race(0, false);
+		Engine.Frames(250);
+		Player.Tutorials[(int)TUTORIALS.BONUSES] = false;
+		Followed().GetBonus(ROAD_BONUS.WAVE);
+		Assert.True(gm.showingTutorial && gm.s_Highlighter.Visible);
+		Assert.Equal(gm.s_Shock.Position, gm.s_Highlighter.Position);
+	}
+
+	[Fact]
+	public void QuitFromThePauseMenuSavesWhatTheRaceEarned()
+	{
+		Race(0, false);
+		Engine.Frames(250);
+		Host.Run("hold L");
+		Engine.Frames(200);
+		Host.Run("release");
+		Assert.Equal(1, Player.SaveGame.TotalRespawn);
+		Host.Run("key escape");
+		Host.Touch("PauseQuit", 0.5f);
+		Engine.Frames(5);
+		Assert.Equal(1, PlayerPrefs.GetInt("TotalRespawn"));
 	}
 }
