@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using Drakkar;
 using Example;
 using UnityEngine;
@@ -11,37 +9,22 @@ public class CarTests
 	static Car_SC[] cars;
 
 	/// <summary>
-	/// A minimal race world on track 1: the road, a game manager, the camera, a spawner and six
-	/// cars; the player's car (0) steers by tilt, so it needs no HUD. Every achievement is already
-	/// won, so no popup is needed; the pause and camera views other tests leave are undone. clear
-	/// takes the track's obstacles and bonuses away.
+	/// The race of track 1, started from the menu; the player's car (0) steers by tilt. Every
+	/// achievement is already won, so no popup is needed; the pause and camera views other tests
+	/// leave are undone. clear takes the track's obstacles and bonuses away.
 	/// </summary>
 	static void Race(bool clear)
 	{
-		Host.Setup();
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid() + ".txt");
-		Player.TrackPosition = null;
-		Player.Init();
+		Play.NewSave("cars");
 		for (int i = 0; i < Achievements.achievements.Lenght; i++)
 			Achievements.achievements[i] = true;
-		Player.LocalPlayer = 0;
+		for (int i = 0; i < 8; i++)
+			Player.Tutorials[i] = true;
 		DrakkarTime.Pause = Camera_SC.FPView = Camera_SC.AdvancedView = false;
 		Player.SaveGame.Options.TiltToSteer = true;
 		Player.SaveGame.Skills.MaxSpeed = Player.SaveGame.Skills.Acceleration = 0.5f;
-		Player.LoadLevelFromPlayer = true;
-		cars = new Car_SC[6];
-		Engine.Build(delegate
-		{
-			TrackAssets.Road(null);
-			Blank.Make("GameManager", null, typeof(GameManager_SC)).GetComponent<GameManager_SC>().ActiveMissiles = new List<Missile>();
-			CarAssets.RaceCamera(null);
-			Blank.Make("Spawner", null, typeof(D_MainSpawner));
-			for (int i = 0; i < 6; i++)
-			{
-				cars[i] = ((GameObject)UnityEngine.Object.Instantiate(CarAssets.Car)).GetComponent<Car_SC>();
-				cars[i].PlayerNumber = i;
-			}
-		});
+		Play.Race(0);
+		cars = Car_SC.Cars;
 		if (clear)
 			foreach (BoxCollider c in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
 				if (c.gameObject.layer == 13 || c.gameObject.layer == 14) c.gameObject.SetActive(false);

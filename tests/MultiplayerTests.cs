@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Drakkar;
 using Example;
 using UnityEngine;
@@ -15,24 +14,29 @@ public class MultiplayerTests : IDisposable
 		PlayGameServices.localPlayer.name = string.Empty;
 	}
 
-	static void Reset(string scene, bool server)
+	/// <summary>
+	/// The main menu with a new save; with race, this side then starts a match, stays its server
+	/// against "Cid", gets the other's look and confirms track 1 (the client's race would start
+	/// through the map message).
+	/// </summary>
+	static void Reset(bool race)
 	{
-		Host.Setup();
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid() + ".txt");
-		Player.TrackPosition = null;
-		Player.Init();
+		Play.NewSave("mp");
 		for (int i = 0; i < 8; i++)
 			Player.Tutorials[i] = true;
-		Player.Multiplayer = Player.Connected = Player.GCMultiplayer = scene != Scenes.MainMenu;
-		Player.isServer = server;
-		Player.ClientReady = false;
 		Player.LocalPlayer = 0;
 		Player.RemotePlayer = 1;
-		Player.LoadLevelFromPlayer = true;
 		GPGMultiplayer.sentMessages.Clear();
 		PlayGameServices.localPlayer.name = "Bea";
-		Engine.LoadLevel(scene);
+		Engine.LoadLevel(Scenes.MainMenu);
 		Engine.Frame();
+		if (!race) return;
+		Host.Run("tap Multiplayer");
+		Host.Run("peer connect");
+		Host.Run("peer server Cid");
+		Host.Run("peer look");
+		Engine.Frame();
+		Play.Confirm("tap Track1");
 	}
 
 	/// <summary>The last message this side sent, delivered back as the other device's.</summary>
@@ -46,7 +50,7 @@ public class MultiplayerTests : IDisposable
 	[Fact]
 	public void TheLaterNameStaysServerAndTheClientGetsTheLooksAndTheMap()
 	{
-		Reset(Scenes.MainMenu, false);
+		Reset(false);
 		MainMenu_SC mm = MainMenu_SC.instance;
 		Host.Run("tap Multiplayer");
 		GPGMultiplayerManager.RaiseRoomConnected(new GPGRoom(), GPGRoomUpdateStatus.OK);
@@ -89,7 +93,7 @@ public class MultiplayerTests : IDisposable
 	[Fact]
 	public void RaceMessagesReachTheOtherSideAndADisconnectionReturnsToTheMenu()
 	{
-		Reset("Country", true);
+		Reset(true);
 		GameManager_SC gm = GameManager_SC.instance;
 		Engine.Frames(60);
 		Assert.Equal((byte)MSG_OPCODES_RACE.MPReadyForRace, Deliver()[0]);

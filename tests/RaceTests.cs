@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Drakkar;
 using Example;
 using UnityEngine;
@@ -8,25 +6,17 @@ using Xunit;
 public class RaceTests
 {
 	/// <summary>
-	/// The race scene of a track with a new save (every achievement won, so no prize is paid);
-	/// tutorial: whether the racing tutorial is still to be seen (the others are seen).
+	/// The race of a track, started from the menu with a new save (every achievement won, so no
+	/// prize is paid); tutorial: whether the racing tutorial is still to be seen (the others are seen).
 	/// </summary>
 	static GameManager_SC Race(int level, bool tutorial)
 	{
-		Host.Setup();
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "race-" + Guid.NewGuid() + ".txt");
-		Player.TrackPosition = null;
-		Player.Init();
+		Play.NewSave("race");
 		for (int i = 0; i < Achievements.achievements.Lenght; i++)
 			Achievements.achievements[i] = true;
 		for (int i = 0; i < 8; i++)
 			Player.Tutorials[i] = !tutorial || i != (int)TUTORIALS.RACING;
-		Player.LocalPlayer = 0;
-		Player.SaveGame.CurrentLevel = level;
-		Player.LoadLevelFromPlayer = true;
-		Engine.LoadLevel(ResourcesList.GetMapNameFromTrack(level));
-		Engine.Frame();
-		return GameManager_SC.instance;
+		return Play.Race(level);
 	}
 
 	static Car_SC Followed()

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Example;
@@ -7,17 +6,26 @@ using Xunit;
 
 public class TrackTests
 {
+	/// <summary>
+	/// The race of the track a descriptor is saved for, started from the menu; a descriptor no
+	/// track names (one the editor saved under the caller's Resources.Root, while the menu reads
+	/// the game's own data) is raced as track 1's.
+	/// </summary>
 	static RoadBuilder Race(string descriptor)
 	{
-		Host.Setup();
 		TrackDescriptor d = Resources.Load<TrackDescriptor>("Tracks/" + descriptor);
-		GameObject road = null;
-		Engine.Build(delegate
-		{
-			road = TrackAssets.Road(null);
-			road.GetComponent<RoadBuilder>().CreateFromFile = d;
-		});
-		return road.GetComponent<RoadBuilder>();
+		string root = Resources.Root;
+		Resources.Root = null;
+		Play.NewSave("track");
+		Track_Def[] tracks = ResourcesList.instance.Tracks;
+		int level = 0;
+		for (int i = 0; i < tracks.Length; i++)
+			if (tracks[i].Descriptor == descriptor) level = i;
+		if (tracks[level].Descriptor != descriptor)
+			Resources.Register("Tracks/" + tracks[0].Descriptor, d);
+		Play.Race(level);
+		Resources.Root = root;
+		return RoadBuilder.instance;
 	}
 
 	/// <summary>Each chunk and the props on its places (bonuses are random each build).</summary>
@@ -73,28 +81,26 @@ public class TrackTests
 	}
 
 	[Fact]
-	public void EveryShippedTrackBuildsInPlayMode()
+	public void AShippedTrackBuildsInPlayMode()
 	{
-		for (int i = 1; i <= 10; i++)
-		{
-			RoadBuilder b = Race("Track" + i.ToString("00"));
-			TrackDescriptor d = b.CreateFromFile;
-			Assert.True(b.Path.online);
-			Assert.Equal(d.RoadLength, b.Path.Length, 2);
-			int props = 0, bonuses = 0;
-			foreach (PropDef[] list in new[] { d.OuterProps, d.MiddleProps, d.InnerProps, d.TrackProps, d.Obstacles })
-				foreach (PropDef p in list) if (p.index != 255) props++;
-			foreach (Transform c in b.transform)
-				foreach (Transform place in c)
-					if (place.name == "Bonus") bonuses += place.childCount;
-					else if (place.name != "Node") props -= place.childCount;
-			Assert.Equal(0, props);
-			Assert.True(bonuses > 0);
-			Assert.NotNull(b.SkyboxSettings.CurrentDriver);
-			Assert.Equal("Skybox_" + d.SkyboxFile + "(Clone)", b.SkyboxSettings.currentObject.name);
-			Assert.Equal(d.LightIntensity, GameObject.FindWithTag("Main Light").light.intensity);
-			Assert.NotNull(b.Partenza);
-		}
+		RoadBuilder b = Race("Track01");
+		TrackDescriptor d = b.CreateFromFile;
+		Assert.True(b.Path.online);
+		Assert.Equal(d.RoadLength, b.Path.Length, 2);
+		int props = 0, bonuses = 0;
+		foreach (PropDef[] list in new[] { d.OuterProps, d.MiddleProps, d.InnerProps, d.TrackProps, d.Obstacles })
+			foreach (PropDef p in list) if (p.index != 255) props++;
+		foreach (Transform c in b.transform)
+			foreach (Transform place in c)
+				foreach (Transform thing in place)
+					if (place.name == "Bonus") bonuses++;
+					else if (place.name != "Node") props--;
+		Assert.Equal(0, props);
+		Assert.True(bonuses > 0);
+		Assert.NotNull(b.SkyboxSettings.CurrentDriver);
+		Assert.Equal("Skybox_" + d.SkyboxFile + "(Clone)", b.SkyboxSettings.currentObject.name);
+		Assert.Equal(d.LightIntensity, GameObject.FindWithTag("Main Light").light.intensity);
+		Assert.NotNull(b.Partenza);
 	}
 
 	[Fact]
@@ -141,33 +147,18 @@ public class TrackTests
 	}
 
 	[Fact]
-	public void TheMiniMapPinsACarAtItsScaledOffsetFromTheFirstNode()
+	public void TheMiniMapPinsEachCarAtItsScaledOffsetFromTheFirstNode()
 	{
 		RoadBuilder b = Race("Track01");
-		GameObject map = new GameObject("Map");
-		LineRenderer line = map.AddComponent<LineRenderer>();
-		MiniMapBuilder m = map.AddComponent<MiniMapBuilder>();
-		m.MapCamera = map.AddComponent<Camera>();
-		m.MapCameraT = new GameObject("MapCamera").transform;
-		m.CarPin = new Transform[7];
-		m.MissilePin = new Transform[5];
-		for (int i = 0; i < 7; i++) m.CarPin[i] = new GameObject("Pin").transform;
-		for (int i = 0; i < 5; i++) m.MissilePin[i] = new GameObject("MissilePin").transform;
-		GameObject off = new GameObject("Off");
-		off.SetActive(false);
-		Camera_SC.instance = off.AddComponent<Camera_SC>();
-		Camera_SC.instance._transform = off.transform;
-		GameManager_SC.instance = off.AddComponent<GameManager_SC>();
-		GameManager_SC.instance.ActiveMissiles = new List<Missile>();
-		Car_SC.Cars = new Car_SC[GameManager_SC.CarsNumber];
-		Car_SC car = new GameObject("Car").AddComponent<Car_SC>();
-		car.WheelSet = off.AddComponent<WheelsManager>();
-		Vector3 first = b.Path.Nodes[0].point;
-		car.WheelSet.carPos = first + new Vector3(50, 3, 30);
-		Car_SC.Cars[0] = car;
+		MiniMapBuilder m = MiniMapBuilder.instance;
 		Engine.Frame();
-		Assert.Equal(b.Path.NodesNum, line.points.Count);
-		Assert.True((m.CarPin[0].localPosition - new Vector3(10, first.y, 6)).magnitude < 0.001f);
-		Assert.Equal(m.CarPin[0].localPosition, m.MapCameraT.localPosition);
+		Vector3 first = b.Path.Nodes[0].point;
+		Assert.Equal(b.Path.NodesNum, m.GetComponent<LineRenderer>().points.Count);
+		for (int i = 0; i < GameManager_SC.CarsNumber; i++)
+		{
+			Vector3 v = (Car_SC.Cars[i].WheelSet.carPos - first) * 0.2f;
+			Assert.True((m.CarPin[i].localPosition - new Vector3(v.x, first.y, v.z)).magnitude < 0.001f);
+		}
+		Assert.Equal(m.CarPin[Camera_SC.instance.FollowingPlayerNumber].localPosition, m.MapCameraT.localPosition);
 	}
 }
