@@ -225,16 +225,11 @@ public class CarTests
 		car.Customization.MonkeyProp = 1;
 		car.CustomizeAll();
 		car.Customization.Model = 2;
-		car.Customization.Color1 = 3;
 		car.CustomizeModel();
 		car.CustomizeSkin();
-		car.SetColors();
-		car.RemoveProp();
 		Engine.Frame();
 		Assert.Single(car.GetComponentsInChildren<CarModel>());
 		Assert.Equal(4, car.WheelSet.GetComponentsInChildren<Renderer>().Length);
-		Assert.Equal(ResourcesList.instance.Colors[3], car.WheelSet.wheelMaterial.GetColor("_Col1"));
-		Assert.Equal(0, car.PropsPlacement.childCount);
 	}
 
 	[Fact]

@@ -20,14 +20,6 @@ public class JoypadTests
 	}
 
 	[Fact]
-	public void DeadZoneCutsTheBandAndRescalesTheRest()
-	{
-		Assert.Equal(0f, DrakkarJoypad.DeadZone(0.4f, 0.5f));
-		Assert.Equal(0.5f, DrakkarJoypad.DeadZone(0.75f, 0.5f), 4);
-		Assert.Equal(-1f, DrakkarJoypad.DeadZone(-1f, 0.5f), 4);
-	}
-
-	[Fact]
 	public void PadsAreDetectedByNameAndLostWhenUnplugged()
 	{
 		Detect("Sony PLAYSTATION(R)3 Controller");

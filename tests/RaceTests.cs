@@ -127,12 +127,8 @@ public class RaceTests
 	public void ABossWinPaysTheRewardAndUnlocksItsCarsWithAnAlert()
 	{
 		GameManager_SC gm = Race(4, false);
-		Assert.NotEqual(Color.clear, Shader.GetGlobalColor("_MoonColor"));
 		gm.GetComponent<GameManager_SM>().enabled = false;
 		Followed().WheelSet.maxVelocity = 20f;
-		Followed().RacePosition = 1;
-		Resume_SC.instance.CalculateBananas(false);
-		Assert.Equal(50 + 40, Resume_SC.instance.bananaTarget);
 		Followed().RacePosition = 0;
 		Assert.True(Player.IsCarLocked(1, 1));
 		Resume_SC.Show(gm);

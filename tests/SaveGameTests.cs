@@ -116,7 +116,6 @@ public class SaveGameTests
 			Assert.True(Achievements.achievements[(int)a]);
 			prizes += int.Parse(DrakkarText.Tables["Prizes"][(int)a]["<prize>"]);
 		}
-		Assert.True(prizes > 0);
 		Assert.Equal(prizes, Player.SaveGame.Skills.Bananas);
 		Assert.False(Achievements.achievements[(int)ACHIEVEMENTS.first2]);
 

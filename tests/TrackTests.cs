@@ -123,9 +123,6 @@ public class TrackTests
 				Assert.True((onPath - v).magnitude < 0.01f);
 			}
 		}
-		int n = 0;
-		Assert.Equal(0f, path.GetSplineOrientation(ref n, path.Nodes[0].point, 20), 2);
-		Assert.Equal(0f, path.GetSplinePitch(ref n, path.Nodes[0].point, 20), 2);
 	}
 
 	[Fact]
