@@ -176,6 +176,51 @@ public class CarTests
 	}
 
 	[Fact]
+	public void ASpeedBonusPushesTheCarAndRaisesItsTopSpeedForItsTime()
+	{
+		Race(true);
+		Car_SC car = cars[0];
+		Place(car, 150f, 0f);
+		car.canRun = true;
+		car._rigidbody.velocity = car._transform.forward * 20f;
+		Bonus(ROAD_BONUS.SPEED, car);
+		Assert.Equal(car.WheelSet.Velocity + car.BonusConfig.SpeedInstantVelocityImpulse, car._rigidbody.velocity.magnitude, 3);
+		Assert.Equal(1, Player.SaveGame.TotalNOS);
+		Frames(140);
+		Assert.Equal(car.EngineConfig.MaxSpeed + car.BonusConfig.SpeedVelocityBonus, car.WheelSet.Velocity, 3);
+		Frames(60);
+		Assert.False(car.HasSpeedUp());
+		Assert.True(car.WheelSet.Velocity < car.EngineConfig.MaxSpeed + 3f);
+	}
+
+	[Fact]
+	public void AWaveFromTheShockButtonOrAComputerCarSlowsTheCarsCloseToItsSender()
+	{
+		Race(true);
+		Place(cars[0], 150f, 0f);
+		Place(cars[1], 153f, 2f);
+		Bonus(ROAD_BONUS.WAVE, cars[0]);
+		Assert.Equal(cars[0].BonusConfig.WaveReload, cars[0].currentWaves);
+		cars[1]._rigidbody.velocity = cars[1]._transform.forward * 20f;
+		Host.Touch("Shock", 0.5f);
+		Assert.Equal(cars[0].BonusConfig.WaveReload - 1, cars[0].currentWaves);
+		Assert.True(cars[1].hitByMissile && !cars[0].hitByMissile);
+		Assert.True(cars[1]._rigidbody.velocity.magnitude < 20f * 0.3f);
+		Assert.Equal(1, cars[0].hitCars);
+		Assert.Equal(1, Player.SaveGame.TotalCombat);
+
+		// Once racing, a computer car fires its wave at a car within 7; the HUD counts the player's.
+		Place(cars[2], 300f, 0f);
+		Place(cars[3], 303f, 2f);
+		Bonus(ROAD_BONUS.WAVE, cars[2]);
+		Frames(250);
+		Assert.Equal(cars[2].BonusConfig.WaveReload - 1, cars[2].currentWaves);
+		Assert.True(cars[3].hitByMissile);
+		Assert.Equal(1, cars[2].hitCars);
+		Assert.Equal("1", GameManager_SC.instance.s_Ammo.Text);
+	}
+
+	[Fact]
 	public void AStalledCarRespawnsOnThePathAndGhosts()
 	{
 		Race(true);

@@ -48,6 +48,23 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void NotSignedInTheMatchIsAnAnnouncedLanServerThatBackCloses()
+	{
+		Reset(false);
+		UDPServer.ServerName = null;
+		Host.Run("tap Multiplayer");
+		Assert.True(Network.isServer);
+		Assert.Equal("MR_Server", UDPServer.ServerName);
+		Assert.Equal("multiplayer", UDPServer.ServerType);
+		Assert.True(Player.isServer && !Player.ClientReady);
+		Engine.Frames(30);
+		Assert.False(MainMenu_SC.instance.LevelGroup.activeSelf || D_DrakkarGUI.Table["MainMenu"].Focus);
+		Host.Run("key escape");
+		Assert.False(Network.isServer || Player.Multiplayer);
+		Assert.True(D_DrakkarGUI.Table["MainMenu"].Focus);
+	}
+
+	[Fact]
 	public void TheLaterNameStaysServerAndTheClientGetsTheLooksAndTheMap()
 	{
 		Reset(false);
