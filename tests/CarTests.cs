@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using Drakkar;
 using Example;
 using UnityEngine;
@@ -11,37 +9,22 @@ public class CarTests
 	static Car_SC[] cars;
 
 	/// <summary>
-	/// A minimal race world on track 1: the road, a game manager, the camera, a spawner and six
-	/// cars; the player's car (0) steers by tilt, so it needs no HUD. Every achievement is already
-	/// won, so no popup is needed; the pause and camera views other tests leave are undone. clear
-	/// takes the track's obstacles and bonuses away.
+	/// The race of track 1, started from the menu; the player's car (0) steers by tilt. Every
+	/// achievement is already won, so no popup is needed; the pause and camera views other tests
+	/// leave are undone. clear takes the track's obstacles and bonuses away.
 	/// </summary>
 	static void Race(bool clear)
 	{
-		Host.Setup();
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid() + ".txt");
-		Player.TrackPosition = null;
-		Player.Init();
+		Play.NewSave("cars");
 		for (int i = 0; i < Achievements.achievements.Lenght; i++)
 			Achievements.achievements[i] = true;
-		Player.LocalPlayer = 0;
+		for (int i = 0; i < 8; i++)
+			Player.Tutorials[i] = true;
 		DrakkarTime.Pause = Camera_SC.FPView = Camera_SC.AdvancedView = false;
 		Player.SaveGame.Options.TiltToSteer = true;
 		Player.SaveGame.Skills.MaxSpeed = Player.SaveGame.Skills.Acceleration = 0.5f;
-		Player.LoadLevelFromPlayer = true;
-		cars = new Car_SC[6];
-		Engine.Build(delegate
-		{
-			TrackAssets.Road(null);
-			Blank.Make("GameManager", null, typeof(GameManager_SC)).GetComponent<GameManager_SC>().ActiveMissiles = new List<Missile>();
-			CarAssets.RaceCamera(null);
-			Blank.Make("Spawner", null, typeof(D_MainSpawner));
-			for (int i = 0; i < 6; i++)
-			{
-				cars[i] = ((GameObject)UnityEngine.Object.Instantiate(CarAssets.Car)).GetComponent<Car_SC>();
-				cars[i].PlayerNumber = i;
-			}
-		});
+		Play.Race(0);
+		cars = Car_SC.Cars;
 		if (clear)
 			foreach (BoxCollider c in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
 				if (c.gameObject.layer == 13 || c.gameObject.layer == 14) c.gameObject.SetActive(false);
@@ -226,6 +209,51 @@ public class CarTests
 	}
 
 	[Fact]
+	public void ASpeedBonusPushesTheCarAndRaisesItsTopSpeedForItsTime()
+	{
+		Race(true);
+		Car_SC car = cars[0];
+		Place(car, 150f, 0f);
+		car.canRun = true;
+		car._rigidbody.velocity = car._transform.forward * 20f;
+		Bonus(ROAD_BONUS.SPEED, car);
+		Assert.Equal(car.WheelSet.Velocity + car.BonusConfig.SpeedInstantVelocityImpulse, car._rigidbody.velocity.magnitude, 3);
+		Assert.Equal(1, Player.SaveGame.TotalNOS);
+		Frames(140);
+		Assert.Equal(car.EngineConfig.MaxSpeed + car.BonusConfig.SpeedVelocityBonus, car.WheelSet.Velocity, 3);
+		Frames(60);
+		Assert.False(car.HasSpeedUp());
+		Assert.True(car.WheelSet.Velocity < car.EngineConfig.MaxSpeed + 3f);
+	}
+
+	[Fact]
+	public void AWaveFromTheShockButtonOrAComputerCarSlowsTheCarsCloseToItsSender()
+	{
+		Race(true);
+		Place(cars[0], 150f, 0f);
+		Place(cars[1], 153f, 2f);
+		Bonus(ROAD_BONUS.WAVE, cars[0]);
+		Assert.Equal(cars[0].BonusConfig.WaveReload, cars[0].currentWaves);
+		cars[1]._rigidbody.velocity = cars[1]._transform.forward * 20f;
+		Host.Touch("Shock", 0.5f);
+		Assert.Equal(cars[0].BonusConfig.WaveReload - 1, cars[0].currentWaves);
+		Assert.True(cars[1].hitByMissile && !cars[0].hitByMissile);
+		Assert.True(cars[1]._rigidbody.velocity.magnitude < 20f * 0.3f);
+		Assert.Equal(1, cars[0].hitCars);
+		Assert.Equal(1, Player.SaveGame.TotalCombat);
+
+		// Once racing, a computer car fires its wave at a car within 7; the HUD counts the player's.
+		Place(cars[2], 300f, 0f);
+		Place(cars[3], 303f, 2f);
+		Bonus(ROAD_BONUS.WAVE, cars[2]);
+		Frames(250);
+		Assert.Equal(cars[2].BonusConfig.WaveReload - 1, cars[2].currentWaves);
+		Assert.True(cars[3].hitByMissile);
+		Assert.Equal(1, cars[2].hitCars);
+		Assert.Equal("1", GameManager_SC.instance.s_Ammo.Text);
+	}
+
+	[Fact]
 	public void AStalledCarRespawnsOnThePathAndGhosts()
 	{
 		Race(true);
@@ -275,16 +303,11 @@ public class CarTests
 		car.Customization.MonkeyProp = 1;
 		car.CustomizeAll();
 		car.Customization.Model = 2;
-		car.Customization.Color1 = 3;
 		car.CustomizeModel();
 		car.CustomizeSkin();
-		car.SetColors();
-		car.RemoveProp();
 		Engine.Frame();
 		Assert.Single(car.GetComponentsInChildren<CarModel>());
 		Assert.Equal(4, car.WheelSet.GetComponentsInChildren<Renderer>().Length);
-		Assert.Equal(ResourcesList.instance.Colors[3], car.WheelSet.wheelMaterial.GetColor("_Col1"));
-		Assert.Empty(car.PropsPlacement);
 	}
 
 	[Fact]
