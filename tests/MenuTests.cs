@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Drakkar;
 using Example;
@@ -9,11 +7,7 @@ public class MenuTests
 {
 	static void NewMenu()
 	{
-		Host.Setup();
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid() + ".txt");
-		Player.TrackPosition = null;
-		Player.Init();
-		Player.Tutorials[(int)TUTORIALS.CUSTOMIZATION] = true;
+		Play.NewSave("menu");
 		Engine.LoadLevel(Scenes.MainMenu);
 		Engine.Frame();
 	}
