@@ -197,7 +197,7 @@ namespace Example
 			}
 			foreach (TrackIconGenerator t in UnityEngine.Object.FindObjectsOfType<TrackIconGenerator>())
 				sb.Append("[Track" + (t.index + 1) + "] " + t.LevelNumber.Text + " " + t.TrackLength.Text + " " + t.TimeText.Text + (t.Cup.activeSelf ? " cup " + t.CupText.Text : "") +
-					(t.Flag.activeSelf ? " flag " + t.FlagText.Text : "") + (t.Lock.activeSelf ? " locked" : "") + "\n");
+					(t.Flag.activeSelf ? " flag " + t.FlagText.Text : "") + (t.Lock.activeSelf ? " locked" : "") + (t.Selector.activeSelf ? " selected" : "") + "\n");
 			foreach (KeyValuePair<Rect, string> label in GUI.labels)
 				sb.Append("[label] " + label.Value.Replace("\n", "\n        ") + "\n");
 			return sb.ToString();
