@@ -192,6 +192,10 @@ namespace Example
 					sb.Append("  " + s.Name + " state=" + s.CurrentState);
 					string text = s.TextSettings.textBox ? s.TextSettings.textBox.ShownText : s.Text;
 					if (text != string.Empty) sb.Append(" text=\"" + text + "\"");
+					// The tutorial's highlight: the button it is placed on.
+					if (s.Name == "Highlighter")
+						foreach (DrakkarSprite b in gui.Sprites)
+							if (b != s && b.Visible && b.Position == s.Position) sb.Append(" on=" + b.Name);
 					sb.Append("\n");
 				}
 			}
@@ -214,6 +218,11 @@ namespace Example
 					car.PlayerNumber, car.AI ? "AI" : "player", car.RacePosition + 1, car.lengthFromStart,
 					car.WheelSet.Velocity * GameManager_SC.SPEED_UNIT, car.finished));
 			}
+			Car_SC followed = Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber];
+			sb.Append("car " + followed.PlayerNumber + " sound volumes");
+			foreach (AudioSource channel in followed._audioM.AudioChannel)
+				sb.Append(string.Format(CultureInfo.InvariantCulture, " {0:0.00}", channel.volume));
+			sb.Append("\n");
 			sb.Append(string.Format(CultureInfo.InvariantCulture, "time {0:0.00}\n", GameManager_SC.instance.RaceTime));
 			return sb.ToString();
 		}

@@ -54,7 +54,7 @@ public class Car_SM : StateMachine
 		Car_SC.SortedCars[car.PlayerNumber] = car;
 		car.Builder = RoadBuilder.instance;
 		car._audioM = new AudioManager(gameObject, 5);
-		car._audioM.SetVolume((int)SOUND_CHANNEL.FAF, Player.SaveGame.Options.Sfx);
+		car.MSG_VolumeSound();
 		car.Shield = car._transform.FindChild("Shield").gameObject;
 		car.ShieldMaterial = car.Shield.renderer.material;
 		car.shieldSound = car.Shield.audio;
