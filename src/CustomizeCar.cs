@@ -109,13 +109,7 @@ public class CustomizeCar : MonoBehaviour
 		// last visit's.
 		selectedButton = lastSelectedButton = 0;
 		selButton = gui.SpriteTable[ "Color1" ];
-		selectionType = SELECTIONTYPE.COLOR2;
-		currentSel = Car.Customization.Color2;
-		ScrollingBar();
-		selectionType = SELECTIONTYPE.COLOR1;
-		currentSel = Car.Customization.Color1;
-		ScrollingBar();
-		UpdateCarName();
+		Start();
 		MainMenu_SC.instance.audioM.PlaySound( Garage, 2 );
 	}
 
