@@ -1302,7 +1302,7 @@ public class Car_SC : State_Controller
 				PlayBonusActivation(ROAD_BONUS.SPEED);
 				currentSpeedActive = true;
 				FlashBonusColor(Color.yellow);
-				if(IsFollowedByCamera()){ 
+				if(IsFollowedByCamera() && !finished){ 
 					Player.SaveGame.TotalNOS++;
 					Achievements.CheckNOS();
 				}
@@ -1324,7 +1324,7 @@ public class Car_SC : State_Controller
 				_audioM.AddSound(Sounds.Bonus, 4);
 			return true;
 			case ROAD_BONUS.BANANA:
-				if(IsFollowedByCamera()) Player.SaveGame.Skills.Bananas++;
+				if(IsFollowedByCamera() && !finished) Player.SaveGame.Skills.Bananas++;
 			return true;
 		}
 

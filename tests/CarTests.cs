@@ -143,7 +143,7 @@ public class CarTests
 		Assert.Null(cars[1].missile);
 		Assert.Equal(1, cars[1].hitCars);
 
-		// Nothing a car does after its finish counts: its wave hits, but not for it.
+		// Nothing a car does after its finish counts: its wave hits, but not for it, nor do its pick-ups.
 		Place(cars[0], RoadBuilder.instance.Path.Length - 150f, 0f);
 		cars[0].canRun = true;
 		Frames(2);
@@ -152,6 +152,11 @@ public class CarTests
 		Frames(2);
 		Assert.True(cars[0].finished && cars[3].hitByMissile);
 		Assert.Equal(0, cars[0].hitCars + Player.SaveGame.TotalCombat);
+		int bananas = Player.SaveGame.Skills.Bananas;
+		Bonus(ROAD_BONUS.SPEED, cars[0]);
+		Bonus(ROAD_BONUS.BANANA, cars[0]);
+		Assert.Equal(0, Player.SaveGame.TotalNOS);
+		Assert.Equal(bananas, Player.SaveGame.Skills.Bananas);
 	}
 
 	[Fact]
