@@ -21,7 +21,6 @@ namespace Drakkar
 		public Dictionary<string, DrakkarSprite> SpriteTable = new Dictionary<string, DrakkarSprite>();
 		internal bool visible;
 		private bool focus = true;
-		private bool shown;
 		private int shows;
 
 		public bool Focus
@@ -53,7 +52,7 @@ namespace Drakkar
 
 		void Start()
 		{
-			if (!StartVisible && !shown)
+			if (!StartVisible && shows == 0)
 				Hide();
 		}
 
@@ -74,7 +73,6 @@ namespace Drakkar
 
 		public void Show()
 		{
-			shown = true;
 			shows++;
 			visible = true;
 			gameObject.SetActive(true);
