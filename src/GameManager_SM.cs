@@ -90,7 +90,7 @@ public class GameManager_SM : StateMachine
 		gm.s_PauseRetry = pauseGUI.GetSprite("PauseRetry");
 		gm.s_PauseOptions = pauseGUI.GetSprite("PauseOptions");
 		gm.s_PauseAchievements = pauseGUI.GetSprite("PauseAchievements");
-		foreach (string n in new string[] { "GetReady", "Go", "Hit", "Highlighter", "TutTitle", "TutText", "TutTouch", "Ammo", "XButton", "YButton", "AButton" })
+		foreach (string n in new string[] { "GetReady", "Go", "Hit", "Highlighter", "TutTitle", "TutText", "TutTouch", "Ammo", "XButton", "YButton", "AButton", "Taunt" })
 			hud.GetSprite(n).SetEnable(false);
 		gm.s_2P_Arrow.SetEnable(Player.Multiplayer);
 		gm.s_Signal.SetEnable(Player.Multiplayer);

@@ -90,6 +90,7 @@ public class Options_SM : StateMachine
 			Player.Init();
 			Player.SaveGame.CurrentLevel = level;
 			Player.Save();
+			if (GameManager_SC.instance) GameManager_SC.VolumeSounds();
 		}
 		else if (msg == "resetTutorials")
 		{

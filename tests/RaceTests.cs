@@ -33,7 +33,7 @@ public class RaceTests
 	public void ARaceRunsFromTheCountdownToTheResultsAndQuitReturnsToTheMenu()
 	{
 		GameManager_SC gm = Race(0, true);
-		Assert.True(gm.s_GetReady.Visible);
+		Assert.True(gm.s_GetReady.Visible && !gm.s_Taunt.Visible);
 		Engine.Frames(190);
 		Assert.False(Followed().canRun);
 		Engine.Frames(20);
@@ -195,11 +195,14 @@ public class RaceTests
 		Assert.False(Player.Tutorials[(int)TUTORIALS.RACING]);
 		Engine.Frames(15);
 
+		Host.Touch("Sfx", 0.5f);
 		Player.SaveGame.Skills.Bananas = 500;
 		Player.Save();
 		Host.Touch("ResetGame", 0.5f);
 		Host.Touch("Yes", 0.5f);
 		Assert.Equal(0, Player.SaveGame.Skills.Bananas);
+		// The loaded settings reach the cars as a toggle does.
+		Assert.Equal(1f, Followed()._audioM.AudioChannel[(int)SOUND_CHANNEL.FAF].volume);
 		// The race in progress keeps its track.
 		Assert.Equal(2, Player.SaveGame.CurrentLevel);
 		Engine.Frames(15);
