@@ -74,7 +74,7 @@ public class Achi_Show : MonoBehaviour
 			}
 
 			Coda.Enqueue (instance.Name_Index [achi.ToString ().Trim ().ToString ()]);
-			Player.SaveGame.Skills.Bananas += Convert.ToInt32 (DrakkarText.Tables ["Prizes"] [(int)achi] ["<prize>"]);
+			Player.SaveGame.Skills.Bananas += Convert.ToInt32 (DrakkarText.Tables ["Prizes"] [instance.Name_Index [achi.ToString ().Trim ()]] ["<prize>"]);
 #endif
 			return true;
 		}

@@ -1013,7 +1013,7 @@ public class Car_SC : State_Controller
 		{
 			if(lastWaveTime>0f)
 			{
-				lastWaveTime -= Time.deltaTime;
+				lastWaveTime -= Sensors.ActionScheduleTime;
 				return;
 			}
 			// 1000 means no valid target. A wave is used only when a non-stalled, non-boss
@@ -1254,7 +1254,7 @@ public class Car_SC : State_Controller
 					
 					if(Mathf.Abs(tt) < 1f) {
 						if(tt<=0) tt = Mathf.Clamp(tt, -2.8f, -1f);
-						else tt = Mathf.Clamp(tt, 2.8f, 1f);
+						else tt = Mathf.Clamp(tt, 1f, 2.8f);
 					}
 					else if(Mathf.Abs(tt)>1.8f) tt = 0;
 					

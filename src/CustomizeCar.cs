@@ -441,7 +441,7 @@ public class CustomizeCar : MonoBehaviour
 				case SELECTIONTYPE.COLOR2:
 					col = ResourcesList.instance.Colors[ Car.Customization.Color2 ];
 					gui.SpriteTable[ "BubbleShine" ].SetAlpha( (col.a > 0.1f) ? 1 : 0 );
-					col *= 0.8f;
+					col *= 0.4f;
 					col.a = 1f;
 					gui.SpriteTable[ "BubbleColor" ].DrivenBy.Tracker.Enable = true;
 					gui.SpriteTable[ "BubbleColor" ].SetColor( col );
@@ -519,13 +519,13 @@ public class CustomizeCar : MonoBehaviour
 					PlayChange();
 
 					Car.Customization.CarType = currentSel;
-					// When the type changes, the model and wheel set are clamped into the new
-					// type's ranges. A locked model falls back to 0, and the skin is left
-					// unchanged.
+					// When the type changes, the model, wheel set and skin are clamped into the
+					// new type's ranges. A locked model falls back to 0.
 					Car.Customization.Model = Mathf.Clamp( Car.Customization.Model, 0, ResourcesList.instance.CarTypes[ Car.Customization.CarType ].Models.Length - 1 );
 					if( Player.IsCarLocked( currentSel, Car.Customization.Model ) )
 						Car.Customization.Model = 0;
 					Car.Customization.WheelSet = Mathf.Clamp( Car.Customization.WheelSet, 0, ResourcesList.instance.CarTypes[ Car.Customization.CarType ].WheelSets.Length - 1 );
+					Car.Customization.Skin = Mathf.Clamp( Car.Customization.Skin, 0, ResourcesList.instance.CarTypes[ Car.Customization.CarType ].Skins.Length - 1 );
 					UpdateCarName();
 					Car.CustomizeAll();
 				}

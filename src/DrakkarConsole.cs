@@ -63,9 +63,11 @@ public class DrakkarConsole : MonoBehaviour
 		if (!Debug.isDebugBuild) {
 			return;
 		}
-		// Clearing instance first lets the next Show or Expose create a new console.
+		// Clearing instance and go_console lets the next Show or Expose create a new console, in
+		// this frame too.
 		instance = null;
 		Destroy (go_console);
+		go_console = null;
 	}
 
 	public static System.Collections.Generic.Dictionary<string, string> exposed;
@@ -85,11 +87,11 @@ public class DrakkarConsole : MonoBehaviour
 		// Repeated keys overwrite their earlier value, so each parameter appears on only one row.
 		if (exposed.ContainsKey(param))
 		{
-			exposed[param] = val.ToString();
+			exposed[param] = val + "";
 		}
 		else
 		{
-			exposed.Add(param, val.ToString());
+			exposed.Add(param, val + "");
 		}
 	}
 

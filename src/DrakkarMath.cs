@@ -66,7 +66,7 @@ public struct PathPosition
 	public int lastNode;
 	public float t;
 
-	public string ToString()
+	public override string ToString()
 	{
 		return "Node:" + lastNode + "  t:" + t;
 	}

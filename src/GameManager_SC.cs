@@ -518,6 +518,8 @@ public class GameManager_SC : State_Controller
 
 		int idx = 0; //index dell'array
 		int j = 0; //Posizione del possibile multiplayer
+		// Every car but the other player's: more than the three that the shared buffer holds.
+		int[] communicationBuffer = new int[CAR_DATA_BUFFER_SIZE * (CarsNumber - 1)];
 
 		if (Car_SC.Cars == null || Car_SC.Cars.Length <= 0) return string.Empty;
 
@@ -1123,7 +1125,7 @@ public class GameManager_SC : State_Controller
 
 	public void FillParamsBytes(ref byte[] arr, string par)
 	{
-		arr[1] = (byte)Encoding.UTF8.GetByteCount(par);
+		arr[1] = (byte)Mathf.Min(Encoding.UTF8.GetByteCount(par), arr.Length - 2);
 		Buffer.BlockCopy(Encoding.UTF8.GetBytes(par), 0, arr, 2,(int)arr[1]);
 	}
 

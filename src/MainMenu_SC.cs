@@ -295,7 +295,8 @@ public class MainMenu_SC
 
     public void OnInvitationCompleted(bool join)
     {
-        
+        if (!join)
+            return;
         Player.Multiplayer = true;
         Player.GCMultiplayer = true;
         Player.isServer = false;
@@ -341,7 +342,7 @@ public class MainMenu_SC
 
     public void FillParamsBytes(ref byte[] arr, string par)
     {
-        arr[1] = (byte)System.Text.Encoding.UTF8.GetByteCount(par);
+        arr[1] = (byte)Mathf.Min(System.Text.Encoding.UTF8.GetByteCount(par), arr.Length - 2);
         System.Buffer.BlockCopy(System.Text.Encoding.UTF8.GetBytes(par), 0, arr, 2, arr[1]);
     }
 
@@ -522,7 +523,9 @@ public class MainMenu_SC
     [RPC]
     void MPGetCustomData(string par)
     {
-       a_par = par.Split(Sep, System.StringSplitOptions.RemoveEmptyEntries);
+       // The numbers follow the last separator, so a name may be empty or hold the separator.
+       int cut = par.LastIndexOf(Sep[0]);
+       a_par = new string[] { par.Substring(0, cut), par.Substring(cut + 1) };
        IntArray.FromString(a_par[1], ref customizationBuffer);
 
        Player.OtherPlayerCustom.Name = a_par[0];
@@ -542,7 +545,8 @@ public class MainMenu_SC
     [RPC]
     void MPGetRunnerData(string par)
     {
-        a_par = par.Split(Sep, System.StringSplitOptions.RemoveEmptyEntries);
+        int cut = par.LastIndexOf(Sep[0]);
+        a_par = new string[] { par.Substring(0, cut), par.Substring(cut + 1) };
         IntArray.FromString(a_par[1], ref customizationBuffer);
 
         int num = customizationBuffer[8];

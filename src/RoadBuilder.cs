@@ -680,9 +680,8 @@ public class RoadBuilder : MonoBehaviour
 	public void LoadSkybox()
 	{
 		FogManager fog=this.GetComponent(typeof(FogManager)) as FogManager;
-		// With an empty Inspector filename, this returns before the descriptor's skybox name is
-		// applied.
-		if(SkyboxSettings.SkyboxFile==String.Empty) return;
+		// With an empty Inspector filename and no descriptor, there is no skybox to load.
+		if(SkyboxSettings.SkyboxFile==String.Empty && CreateFromFile==null) return;
 		// If a skybox and its driver already exist, loading is skipped.
 		if(SkyboxSettings.currentObject && SkyboxSettings.CurrentDriver) return;
 		
@@ -736,10 +735,12 @@ public class RoadBuilder : MonoBehaviour
 	GameObject GetSuitableCurve(GameObject[] curves,CHUNK_TYPE type,float limitFrom)
 	{
 		int curveRandomizer=UnityEngine.Random.Range(0,curves.Length);
+		int tries=0;
 		// This retries until it finds a curve whose absolute CurveValue lies between limitFrom and
-		// LimitCurveTo. If no entry in the array falls in that range, the loop never ends.
-		while(Mathf.Abs((curves[curveRandomizer].GetComponent(typeof(RoadChunk)) as RoadChunk).CurveValue)>LimitCurveTo ||
-		Mathf.Abs((curves[curveRandomizer].GetComponent(typeof(RoadChunk)) as RoadChunk).CurveValue)<limitFrom) 
+		// LimitCurveTo, 100 times at most: if no entry in the array falls in that range, the last
+		// curve drawn is taken.
+		while(tries++<100 && (Mathf.Abs((curves[curveRandomizer].GetComponent(typeof(RoadChunk)) as RoadChunk).CurveValue)>LimitCurveTo ||
+		Mathf.Abs((curves[curveRandomizer].GetComponent(typeof(RoadChunk)) as RoadChunk).CurveValue)<limitFrom)) 
 			curveRandomizer=UnityEngine.Random.Range(0,curves.Length); 
 		AddChunkToList(type,curveRandomizer);
 		return curves[curveRandomizer];

@@ -69,11 +69,18 @@ public class MultiplayerTests : IDisposable
 	{
 		Reset(false);
 		MainMenu_SC mm = MainMenu_SC.instance;
+		// A declined invitation starts no match.
+		GPGMultiplayerManager.RaiseInvitationInboxCompleted(false);
+		Assert.False(Player.Multiplayer || Player.GCMultiplayer);
 		Host.Run("tap Multiplayer");
 		GPGMultiplayerManager.RaiseRoomConnected(new GPGRoom(), GPGRoomUpdateStatus.OK);
 		byte[] claim = Deliver();
 		Assert.Equal((byte)MSG_OPCODES.MPImTheServer, claim[0]);
 		Assert.Equal("Bea", mm.ExtractMessageParams(ref claim));
+		// A name longer than a message holds goes out cut to it.
+		mm.MPSendMessage("MPImTheServer", new string('é', 60));
+		byte[] cut = GPGMultiplayer.sentMessages[GPGMultiplayer.sentMessages.Count - 1].Value;
+		Assert.Equal(new string('é', 54), mm.ExtractMessageParams(ref cut));
 
 		// Against "Cid" this side stays the server and picks the track; against "Abe" it is the client.
 		mm.MPSendMessage("MPImTheServer", "Cid");
@@ -119,6 +126,7 @@ public class MultiplayerTests : IDisposable
 		int sent = GPGMultiplayer.sentMessages.Count;
 		Engine.Frames(30);
 		Assert.True(GPGMultiplayer.sentMessages.Count - sent >= 9);
+		Assert.Equal(GameManager_SC.CAR_DATA_BUFFER_SIZE * 5, gm.SerializeAllCars().Split(',').Length);
 		gm.MP_UpdateAllCars();
 		Deliver();
 		gm.MP_UpdateCar();

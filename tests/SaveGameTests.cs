@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Drakkar;
@@ -107,26 +108,41 @@ public class SaveGameTests
 		for (int i = 0; i < 5; i++)
 			Player.TrackPosition[i] = 0;
 		Player.SaveGame.TotalRaces = 5;
-		Achievements.CheckWinsAndRecords();
-		Achievements.CheckWinsAndRecords();
-
+		ACHIEVEMENTS[] won = { ACHIEVEMENTS.first1, ACHIEVEMENTS.races1, ACHIEVEMENTS.car1 };
 		int prizes = 0;
-		foreach (ACHIEVEMENTS a in new[] { ACHIEVEMENTS.first1, ACHIEVEMENTS.races1, ACHIEVEMENTS.car1 })
-		{
-			Assert.True(Achievements.achievements[(int)a]);
+		foreach (ACHIEVEMENTS a in won)
 			prizes += int.Parse(DrakkarText.Tables["Prizes"][(int)a]["<prize>"]);
+		// Rows out of enum order: first1 and first2 change places, each with its prize.
+		foreach (string table in new[] { "Achievements", "Prizes" })
+		{
+			Dictionary<string, string>[] rows = (Dictionary<string, string>[])DrakkarText.Tables[table].Clone();
+			rows[0] = DrakkarText.Tables[table][1];
+			rows[1] = DrakkarText.Tables[table][0];
+			DrakkarText.Tables[table] = rows;
 		}
-		Assert.Equal(prizes, Player.SaveGame.Skills.Bananas);
-		Assert.False(Achievements.achievements[(int)ACHIEVEMENTS.first2]);
+		try
+		{
+			Achievements.CheckWinsAndRecords();
+			Achievements.CheckWinsAndRecords();
 
-		Engine.Frame();
-		Assert.Equal("Winner", gui.GetSprite("icona").Text);
-		Engine.Frames(240);
-		Assert.Equal("Rookie", gui.GetSprite("icona").Text);
-		Engine.Frames(240);
-		Assert.Equal("Buggy Driver", gui.GetSprite("icona").Text);
-		Engine.Frames(240);
-		Assert.False(gui.gameObject.activeSelf);
+			foreach (ACHIEVEMENTS a in won)
+				Assert.True(Achievements.achievements[(int)a]);
+			Assert.Equal(prizes, Player.SaveGame.Skills.Bananas);
+			Assert.False(Achievements.achievements[(int)ACHIEVEMENTS.first2]);
+
+			Engine.Frame();
+			Assert.Equal("Winner", gui.GetSprite("icona").Text);
+			Engine.Frames(240);
+			Assert.Equal("Rookie", gui.GetSprite("icona").Text);
+			Engine.Frames(240);
+			Assert.Equal("Buggy Driver", gui.GetSprite("icona").Text);
+			Engine.Frames(240);
+			Assert.False(gui.gameObject.activeSelf);
+		}
+		finally
+		{
+			DrakkarText.Tables.Clear();
+		}
 	}
 
 	[Fact]

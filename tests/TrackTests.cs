@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -70,6 +72,18 @@ public class TrackTests
 			Directory.Delete(Resources.Root, true);
 			Resources.Root = root;
 		}
+	}
+
+	[Fact]
+	public void ARandomTrackBuildsWhenNoCurveFitsTheCurveLimits()
+	{
+		Host.Setup();
+		RoadBuilder b = TrackAssets.Road(null).GetComponent<RoadBuilder>();
+		b.LimitCurveFrom = 60f;
+		b.LimitCurveTo = 10f;
+		Task build = Task.Run(b.Build);
+		Assert.True(build.Wait(TimeSpan.FromSeconds(30)));
+		Assert.True(b.Path.Length >= b.RoadLength);
 	}
 
 	[Fact]
