@@ -312,7 +312,7 @@ public class Car_SC : State_Controller
 			pearlCol.g = ResourcesList.instance.Colors[c1i].g * 0.333f;
 			pearlCol.b = ResourcesList.instance.Colors[c1i].b * 0.333f;
 		}
-		pearlCol.a = POST_STALL_DURATION;
+		pearlCol.a = 0.1f;
 		
 		go = ResourcesList.LoadWheels(Customization.CarType, Customization.WheelSet);
 		go = Instantiate(go) as GameObject;
@@ -465,9 +465,9 @@ public class Car_SC : State_Controller
 			// 3750+150 = 3900, or 4050 for a boss.
 			EngineConfig.Acceleration = Mathf.Lerp(ACCELERATION_MIN, ACCELERATION_MAX, skill) + 150f + (IsBoss ? 150 : 0);
 			EngineConfig.MaxSpeed = Mathf.Lerp(MAXSPEED_MIN, MAXSPEED_MAX, skill) + (IsBoss ? 1 : 0);
-			EngineConfig.AntiRoll = Mathf.Lerp(ROLLBAR_MIN, ROLLBAR_MAX, skill) + DONTAVOIDFOR;
+			EngineConfig.AntiRoll = Mathf.Lerp(ROLLBAR_MIN, ROLLBAR_MAX, skill) + 300f;
 			EngineConfig.AeroLift = Mathf.Lerp(AEROLIFT_MIN, AEROLIFT_MAX, skill) + 200f;
-			EngineConfig.Grip = Mathf.Lerp(GRIP_MIN, GRIP_MAX, skill) + POST_STALL_DURATION;
+			EngineConfig.Grip = Mathf.Lerp(GRIP_MIN, GRIP_MAX, skill) + 0.1f;
 		}
 	}
 	
@@ -505,12 +505,12 @@ public class Car_SC : State_Controller
 			if(currentSpeedActive)
 			{
 				if(!MonkeyAnim["Nos"].enabled)
-					MonkeyAnim.CrossFade("Nos", POST_STALL_DURATION);					
+					MonkeyAnim.CrossFade("Nos", 0.1f);					
 			}
 			else
 			{
 				if(!MonkeyAnim["Run"].enabled)
-					MonkeyAnim.CrossFade("Run", POST_STALL_DURATION);
+					MonkeyAnim.CrossFade("Run", 0.1f);
 			}
 		}
 		
@@ -952,7 +952,7 @@ public class Car_SC : State_Controller
 				{
 					taunting = true;
 					tauntAnim = Taunts[UnityEngine.Random.Range(0, Taunts.Length)];
-					MonkeyAnim.CrossFade(tauntAnim, POST_STALL_DURATION);
+					MonkeyAnim.CrossFade(tauntAnim, 0.1f);
 					_audioM.AddRandomSound(Sounds.Taunts, 4);
 					Tweener.DelayCall(this, delegate(float t){
 						taunting = false; return;
@@ -1108,7 +1108,7 @@ public class Car_SC : State_Controller
 			float lerp, dif;
 			// When both front rays hit cars, the push is scaled to 0.1 and the method returns
 			// false, so normal path steering still runs after it.
-			lerp = Sensors.carFL && Sensors.carFR ? POST_STALL_DURATION : 1f;
+			lerp = Sensors.carFL && Sensors.carFR ? 0.1f : 1f;
 			dif = Sensors.hitFL.distance - Sensors.hitFR.distance;
 			// The car steers away from the side whose front ray hits closer. The push grows as
 			// that hit gets nearer and as speed rises.

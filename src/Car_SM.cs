@@ -186,7 +186,7 @@ public class Car_SM : StateMachine
 			Achievements.CheckObstacles();
 			break;
 		case "taunt":
-			car.MonkeyAnim.CrossFade(Car_SC.Taunts[car.Params.P1], Car_SC.POST_STALL_DURATION);
+			car.MonkeyAnim.CrossFade(Car_SC.Taunts[car.Params.P1], 0.1f);
 			car._audioM.AddRandomSound(car.Sounds.Taunts, 4);
 			break;
 		}
