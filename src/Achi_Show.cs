@@ -45,7 +45,7 @@ public class Achi_Show : MonoBehaviour
 		if (!Achievements.achievements [(int)achi]) {
 			Achievements.achievements [(int)achi] = true;
 
-			DDebug.Log ("------> Report Achievement: " + achi.ToString ().Trim ().ToString ());
+			DDebug.Log ("------> Report Achievement: " + achi.ToString ().Trim ());
 			PlayGameServices.unlockAchievement (Achievements.GiD [(int)achi], false);
 
 #if !UNITY_EDITOR_APPLE && !UNITY_IPHONE
@@ -60,7 +60,7 @@ public class Achi_Show : MonoBehaviour
 
 			if (instance.Name_Index.Count == 0) {
 				instance.dic = DrakkarText.Tables ["Achievements"];
-				instance.length = 89;
+				instance.length = (int)ACHIEVEMENTS.ACHIEVEMENT_NUM;
 				instance.AchiLookup = new int[instance.length];
 				instance.conv = new Dictionary<string, int> ();
 				for (int i = 0; i < instance.length; i++) {
@@ -68,12 +68,12 @@ public class Achi_Show : MonoBehaviour
 				}
 				instance.Name_Index.Clear ();
 				for (int i = 0; i < instance.length; i++) {
-					instance.AchiLookup [i] = instance.conv [instance.dic [i] ["<id>"].ToString ().Trim ()];
-					instance.Name_Index.Add (instance.dic [i] ["<id>"].ToString ().Trim (), i);
+					instance.AchiLookup [i] = instance.conv [instance.dic [i] ["<id>"].Trim ()];
+					instance.Name_Index.Add (instance.dic [i] ["<id>"].Trim (), i);
 				}
 			}
 
-			Coda.Enqueue (instance.Name_Index [achi.ToString ().Trim ().ToString ()]);
+			Coda.Enqueue (instance.Name_Index [achi.ToString ().Trim ()]);
 			Player.SaveGame.Skills.Bananas += Convert.ToInt32 (DrakkarText.Tables ["Prizes"] [instance.Name_Index [achi.ToString ().Trim ()]] ["<prize>"]);
 #endif
 			return true;

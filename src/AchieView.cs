@@ -78,8 +78,8 @@ public class AchieView : MonoBehaviour{
 		for (i = 0; i < len; i++) {
 			// Maps each table row to its bit index by enum name. An id that matches no
 			// ACHIEVEMENTS name throws, and so does a repeated id.
-			AchiLookup[i] = enumentry[txt[i]["<id>"].ToString().Trim()];
-			Name_Index.Add(txt[i]["<id>"].ToString().Trim(),i);
+			AchiLookup[i] = enumentry[txt[i]["<id>"].Trim()];
+			Name_Index.Add(txt[i]["<id>"].Trim(),i);
 		}
 
 		for (i = 0; i < len; i++) {
@@ -102,11 +102,11 @@ public class AchieView : MonoBehaviour{
 		instance.gui.Show();
 		//...count
 		int counter = 0;
-		for (i = 0; i < 89; i++) {
+		for (i = 0; i < (int)ACHIEVEMENTS.ACHIEVEMENT_NUM; i++) {
 			if (instance.Achi_bits[AchiLookup[i]]) counter++;
 			items[i].update(instance.Achi_bits[AchiLookup[i]]);
 		}	
-		instance.count.SetText(counter.ToString().Trim()+"/"+89.ToString().Trim());
+		instance.count.SetText(counter+"/"+(int)ACHIEVEMENTS.ACHIEVEMENT_NUM);
 		Open = true;
 		instance.closing = false;
 

@@ -219,7 +219,7 @@ public static class Achievements
 		}
 		
 		// The car type is offset by 71 into the enum; car type 2 maps to value 73.
-		Achi_Show.Set ((ACHIEVEMENTS)(Player.SaveGame.Customization.CarType + 71));
+		Achi_Show.Set ((ACHIEVEMENTS)(Player.SaveGame.Customization.CarType + (int)ACHIEVEMENTS.car1));
 	}
 
 	public static void CheckCombat ()
@@ -244,7 +244,7 @@ public static class Achievements
 	/// </summary>
 	public static void CheckMaxSpeed (float speed)
 	{
-		speed *= 7.15f;
+		speed *= GameManager_SC.SPEED_UNIT;
 
 		if (speed >= 260) {
 			Achi_Show.Set (ACHIEVEMENTS.maxspeed1);
@@ -369,7 +369,7 @@ public static class Achievements
 	/// </summary>
 	public static void CheckBoss (int boss)
 	{
-		Achi_Show.Set ((ACHIEVEMENTS)(47 + boss));
+		Achi_Show.Set ((ACHIEVEMENTS)((int)ACHIEVEMENTS.boss1 + boss));
 	}
 
 	public static void CheckNOS ()

@@ -665,7 +665,7 @@ public class Car_SC : State_Controller
 			// times AutoSteering. An active shield triples this pull.
 			v3 = _transform.InverseTransformDirection(Builder.Path.Nodes[WheelSet.pathPosition.lastNode].forward);
 			v3.Normalize();
-			sn = (57.29578F * (float)Mathf.Asin(v3.x));
+			sn = Mathf.Asin(v3.x) * Mathf.Rad2Deg;
 			if(float.IsNaN(sn)) sn = 0f;
 			steering = Mathf.Clamp(sn, -10f, 10f);
 			steering = steering * EngineConfig.AutoSteering * (currentShieldActive?3:1);
@@ -953,7 +953,7 @@ public class Car_SC : State_Controller
 					taunting = true;
 					tauntAnim = Taunts[UnityEngine.Random.Range(0, Taunts.Length)];
 					MonkeyAnim.CrossFade(tauntAnim, 0.1f);
-					_audioM.AddRandomSound(Sounds.Taunts, 4);
+					_audioM.AddRandomSound(Sounds.Taunts, (int)SOUND_CHANNEL.FAF);
 					Tweener.DelayCall(this, delegate(float t){
 						taunting = false; return;
 					}, MonkeyAnim[tauntAnim].length);
@@ -1090,7 +1090,7 @@ public class Car_SC : State_Controller
 			
 			// The asin of the normalized lateral part gives the heading error in degrees. Targets
 			// out of range can give NaN, which is reset to 0 below.
-			float rotationValue = (57.29578F * (float)Mathf.Asin(v3.x));
+			float rotationValue = Mathf.Asin(v3.x) * Mathf.Rad2Deg;
 			
 			if(float.IsNaN(rotationValue)) rotationValue = 0f;
 				currentSteer = Mathf.Clamp(rotationValue, -10f, 10f);
@@ -1293,7 +1293,7 @@ public class Car_SC : State_Controller
 				if(currentShieldTime>0f && !currentShieldActive) currentShieldTime = 0f;
 				FlashBonusColor(Color.red);
 				CheckBonusTutorial();
-				_audioM.AddSound(Sounds.Bonus, 4);
+				_audioM.AddSound(Sounds.Bonus, (int)SOUND_CHANNEL.FAF);
 			return true;
 			case ROAD_BONUS.SPEED:
 				// PlayBonusActivation runs before currentSpeedActive is set, so the first boost
@@ -1313,7 +1313,7 @@ public class Car_SC : State_Controller
 				currentAmmo = 0;
 				FlashBonusColor(Color.blue);
 				CheckBonusTutorial();
-				_audioM.AddSound(Sounds.Bonus, 4);
+				_audioM.AddSound(Sounds.Bonus, (int)SOUND_CHANNEL.FAF);
 			return true;
 			case ROAD_BONUS.WAVE:
 				currentWaves = BonusConfig.WaveReload;
@@ -1321,7 +1321,7 @@ public class Car_SC : State_Controller
 				if(currentShieldTime>0f && !currentShieldActive) currentShieldTime = 0f;
 				FlashBonusColor(Color.cyan);
 				CheckBonusTutorial();
-				_audioM.AddSound(Sounds.Bonus, 4);
+				_audioM.AddSound(Sounds.Bonus, (int)SOUND_CHANNEL.FAF);
 			return true;
 			case ROAD_BONUS.BANANA:
 				if(IsFollowedByCamera() && !finished) Player.SaveGame.Skills.Bananas++;
@@ -1373,7 +1373,7 @@ public class Car_SC : State_Controller
 		{
 		case ROAD_BONUS.SPEED:
 			// The boost pitch rises from 0.7 when the boost starts to 1.7 when it runs out.
-			_audioM.SetPitch(3, 0.7f+(1f-currentSpeedTime/BonusConfig.SpeedDuration));
+			_audioM.SetPitch((int)SOUND_CHANNEL.NOS, 0.7f+(1f-currentSpeedTime/BonusConfig.SpeedDuration));
 			if(IsFollowedByCamera()) 
 				Camera_SC.instance.SubHolder.transform.localPosition =UnityEngine.Random.onUnitSphere*0.015f;			
 			break;
@@ -1393,10 +1393,10 @@ public class Car_SC : State_Controller
 			
 				if(IsFollowedByCamera() && Sequencer.Sequences["SpeedRumble"] != null) Sequencer.Sequences["SpeedRumble"].Play();
 			
-				_audioM.AddSound(Sounds.Burst, 4);
-				_audioM.AddRandomSound(Sounds.MonkeyNOS, 4);
+				_audioM.AddSound(Sounds.Burst, (int)SOUND_CHANNEL.FAF);
+				_audioM.AddRandomSound(Sounds.MonkeyNOS, (int)SOUND_CHANNEL.FAF);
 			
-				if(!currentSpeedActive) _audioM.PlaySound(Sounds.NOS, 3);
+				if(!currentSpeedActive) _audioM.PlaySound(Sounds.NOS, (int)SOUND_CHANNEL.NOS);
 			break;
 			case ROAD_BONUS.SHIELD:
 				Shield.SetActive(true);
@@ -1412,7 +1412,7 @@ public class Car_SC : State_Controller
 					missile.sender = this;
 					// The missile starts from this car's current path position.
 					missile.Setup(ref WheelSet.pathPosition, 70f);
-					_audioM.AddSound(Sounds.RocketLaunch, 4);
+					_audioM.AddSound(Sounds.RocketLaunch, (int)SOUND_CHANNEL.FAF);
 				}
 			break;
 			case ROAD_BONUS.WAVE:
@@ -1421,7 +1421,7 @@ public class Car_SC : State_Controller
 				D_MainSpawner.instance.tr.localPosition = Vector3.zero;
 				D_MainSpawner.instance.tr.localRotation = Quaternion.identity;
 				(D_MainSpawner.instance.mono as Impact).owner = this;
-				_audioM.AddSound(Sounds.WaveShot, 4);
+				_audioM.AddSound(Sounds.WaveShot, (int)SOUND_CHANNEL.FAF);
 				// While this is above zero, the car does not consider firing another wave.
 				lastWaveTime = 3f;
 			break;
@@ -1436,20 +1436,20 @@ public class Car_SC : State_Controller
 	void FadeOutNOS ( float t ) {
 		if(currentSpeedActive) 
 		{
-			_audioM.SetPitch(3, 0.7f+(1f-currentSpeedTime/BonusConfig.SpeedDuration));
-			_audioM.SetVolume(3, Player.SaveGame.Options.Sfx);
+			_audioM.SetPitch((int)SOUND_CHANNEL.NOS, 0.7f+(1f-currentSpeedTime/BonusConfig.SpeedDuration));
+			_audioM.SetVolume((int)SOUND_CHANNEL.NOS, Player.SaveGame.Options.Sfx);
 		}
 		else 
 		{
 			// After the boost, the pitch falls from 1.7 to 0.7 and the volume fades to 0 over one
 			// second.
-			_audioM.SetPitch(3, 1.7f-t);
-			_audioM.SetVolume(3, Player.SaveGame.Options.Sfx*0.8f*(1f-t));
+			_audioM.SetPitch((int)SOUND_CHANNEL.NOS, 1.7f-t);
+			_audioM.SetVolume((int)SOUND_CHANNEL.NOS, Player.SaveGame.Options.Sfx*0.8f*(1f-t));
 		}
 	}
 	
 	void TurnOffNOS ( float t ) {
-		if(!currentSpeedActive)	_audioM.StopSound(3);
+		if(!currentSpeedActive)	_audioM.StopSound((int)SOUND_CHANNEL.NOS);
 	}
 	
 	public void ClearShieldFx () {

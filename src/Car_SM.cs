@@ -187,7 +187,7 @@ public class Car_SM : StateMachine
 			break;
 		case "taunt":
 			car.MonkeyAnim.CrossFade(Car_SC.Taunts[car.Params.P1], 0.1f);
-			car._audioM.AddRandomSound(car.Sounds.Taunts, 4);
+			car._audioM.AddRandomSound(car.Sounds.Taunts, (int)SOUND_CHANNEL.FAF);
 			break;
 		}
 	}

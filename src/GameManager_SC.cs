@@ -687,7 +687,7 @@ public class GameManager_SC : State_Controller
 
 		if (Car_SC.Cars == null || Car_SC.Cars.Length <= 0) return null;
 
-		for (j = 1; j < 6 ; j++)
+		for (j = 1; j < CarsNumber ; j++)
 		{
 			if (j == 2) continue;
 			if (j == 3) continue;
@@ -721,7 +721,7 @@ public class GameManager_SC : State_Controller
 
 		if (Car_SC.Cars == null || Car_SC.Cars.Length <= 0) return null;
 
-		for (j = 1; j < 6 ; j++)
+		for (j = 1; j < CarsNumber ; j++)
 		{
 			if (j == 2) continue;
 			if (j == 3) continue;
@@ -989,7 +989,7 @@ public class GameManager_SC : State_Controller
 		
 		if (Car_SC.Cars == null || Car_SC.Cars.Length <= 0) return;
 		
-		for(j = 1; j < 6 ; j++)
+		for(j = 1; j < CarsNumber ; j++)
 		{
 			if (j == 2) continue;
 			if (j == 3) continue;
@@ -1029,7 +1029,7 @@ public class GameManager_SC : State_Controller
 		
 		if (Car_SC.Cars == null || Car_SC.Cars.Length <= 0) return;
 		Buffer.BlockCopy(descriptor, 2, communicationBufferFloat, 0, 120);
-		for(j = 1; j < 6 ; j++)
+		for(j = 1; j < CarsNumber ; j++)
 		{
 			if (j == 2) continue;
 			if (j == 3) continue;
@@ -1111,7 +1111,7 @@ public class GameManager_SC : State_Controller
 	public void PopulateOpCodes()
 	{
 		MsgOpCodes.Clear();
-		for(int i = 0; i < 11; i++)
+		for(int i = 0; i < (int)MSG_OPCODES_RACE.OPCODES_NUM; i++)
 		{
 			MsgOpCodes.Add(((MSG_OPCODES_RACE)i).ToString().Trim(), (byte)i);
 		}

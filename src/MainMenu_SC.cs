@@ -331,7 +331,7 @@ public class MainMenu_SC
     {
         MsgOpCodes.Clear();
 
-        for (i = 0; i < 6; i++)
+        for (i = 0; i < (int)MSG_OPCODES.OPCODES_NUM; i++)
             MsgOpCodes.Add(((MSG_OPCODES)i).ToString().Trim(), (byte)i);
     }
 

@@ -84,7 +84,7 @@ public class MissileHead : MonoBehaviour {
 	{	
 		switch(coll.gameObject.layer)
 		{
-		case 10: // Cars
+		case Car_SC.CARS_LAYER:
 			car = coll.GetComponent(typeof(Car_SC)) as Car_SC;
 			// A missile passes through the car that fired it.
 			if(car != MissileControl.sender)

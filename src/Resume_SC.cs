@@ -145,7 +145,7 @@ public class Resume_SC : State_Controller
 
 		// An average below half of the scaled top speed gives 0, and the full scaled top speed
 		// gives the whole bonus of half the level value. A ratio of 0.75 on 100 gives 25.
-		float avgSpeedBonuys = Mathf.InverseLerp(0.5f, 1.0f, avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*7.15f));
+		float avgSpeedBonuys = Mathf.InverseLerp(0.5f, 1.0f, avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*GameManager_SC.SPEED_UNIT));
 		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonuys * (float) levelBananas * 0.5f) ;
 		
 		// A time record adds 30% more, so 100 gives 30.
@@ -179,7 +179,7 @@ public class Resume_SC : State_Controller
 		
 		int bananaHit = Mathf.FloorToInt(levelBananas * 0.05f *  Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].hitCars);
 
-		float avgSpeedBonus = Mathf.InverseLerp(0.5f, 1.0f,avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*7.15f));
+		float avgSpeedBonus = Mathf.InverseLerp(0.5f, 1.0f,avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*GameManager_SC.SPEED_UNIT));
 		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonus * (float) levelBananas * 0.5f);
 		
 		// Unlike single player, the level value is always added on top, and a win alone pays the

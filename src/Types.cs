@@ -119,7 +119,7 @@ public enum ACHIEVEMENTS {
 	multiwin2,
 	multiwin3,
 	/// <summary>
-	/// Last entry, so its value equals the number of achievements (90) and can size arrays.
+	/// Last entry, so its value equals the number of achievements (89) and can size arrays.
 	/// </summary>
 	ACHIEVEMENT_NUM,
 };
