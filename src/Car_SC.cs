@@ -1,6 +1,6 @@
 using System;
 using Drakkar;
-using Drakkar. TextBox;
+using Drakkar.TextBox;
 using UnityEngine;
 
 public class Car_SC : State_Controller
@@ -603,7 +603,7 @@ public class Car_SC : State_Controller
 					{
 						currentShieldActive = true;
 						PlayBonusActivation(ROAD_BONUS.SHIELD);
-						GameManager_SC.instance.MP_PlayBonus(PlayerNumber, ROAD_BONUS.SHIELD);;
+						GameManager_SC.instance.MP_PlayBonus(PlayerNumber, ROAD_BONUS.SHIELD);
 					}					
 				}
 			}
@@ -1055,7 +1055,6 @@ public class Car_SC : State_Controller
 	}
 	
 	private void ChasingSpeed () {
-		float center;
 				
 			if(PlayerPosition<RacePosition) 
 			{
@@ -1222,7 +1221,7 @@ public class Car_SC : State_Controller
 		// The look-ahead grows from 5 at speed 15 to 15 at speed 25 and is clamped outside that
 		// range. At speed 20 it is 0.5*10+5 = 10.
 		preview = Mathf.InverseLerp(15f, 25f, WheelSet.Velocity ) * 10f + 5f;
-		lengthFromStart = Builder.Path.GetPosition(ref AIpPos, base.transform.position) + preview;
+		lengthFromStart = Builder.Path.GetPosition(ref AIpPos, transform.position) + preview;
 		Builder.Path.GetPositionFromLength(ref AIpPos, lengthFromStart );
 		// Obtenemos la coordenada actual
 		Builder.Path.GetPositionOnPath(AIpPos.lastNode, AIpPos.t, out v3);

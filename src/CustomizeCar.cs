@@ -116,8 +116,6 @@ public class CustomizeCar : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		string str = string.Empty;
-
 		DrakkarInput.DriveGUI( gui );
 
 		if( tutMode ) {
@@ -176,8 +174,7 @@ public class CustomizeCar : MonoBehaviour
 				MakeRandomChoice();
 				if( randomRolling == 0 ) {
 					MainMenu_SC.instance.audioM.PlaySound( FinishRandom, 0 );
-					str = ChooseTaunt();
-					Car.MonkeyAnim.CrossFade( str, 0.1f );
+					Car.MonkeyAnim.CrossFade( ChooseTaunt(), 0.1f );
 
 					RandomParticles.Clear();
 					RandomParticles.Play();
@@ -481,8 +478,6 @@ public class CustomizeCar : MonoBehaviour
 	}
 	void ScrollingBar ()
 	{
-		string str = string.Empty;
-
 		gui.SpriteTable[ "LB" ].SetEnable( DrakkarJoypad.JoyPad );
 		gui.SpriteTable[ "RB" ].SetEnable( DrakkarJoypad.JoyPad );
 
@@ -493,8 +488,7 @@ public class CustomizeCar : MonoBehaviour
 		} else {
 			// When the player lets go of the slider, the driver plays a taunt 40% of the time.
 			if( scrolling && Random.value > 0.6f ) {
-				str = ChooseTaunt();
-				Car.MonkeyAnim.CrossFade( str, 0.1f );
+				Car.MonkeyAnim.CrossFade( ChooseTaunt(), 0.1f );
 			}
 			gui.SpriteTable[ "cursor" ].States[ 0 ].color = Color.gray;
 			gui.SpriteTable[ "cursor" ].States[ 1 ].color = Color.gray;

@@ -620,8 +620,6 @@ public class DrakkarJoypad
 			if (A_Down() || B_Down() || X_Down() || Y_Down() || L1_Down() || R1_Down())
 				return true;
 		}
-		else
-			return false;
 		return false;
 	}
 

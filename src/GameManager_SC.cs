@@ -507,7 +507,7 @@ public class GameManager_SC : State_Controller
 
 	float DecodeToFloat(int n)
 	{
-		return (float)(n) * 0.0005f;  
+		return n * 0.0005f;  
 	}
 	#endregion
 
@@ -1126,7 +1126,7 @@ public class GameManager_SC : State_Controller
 	public void FillParamsBytes(ref byte[] arr, string par)
 	{
 		arr[1] = (byte)Mathf.Min(Encoding.UTF8.GetByteCount(par), arr.Length - 2);
-		Buffer.BlockCopy(Encoding.UTF8.GetBytes(par), 0, arr, 2,(int)arr[1]);
+		Buffer.BlockCopy(Encoding.UTF8.GetBytes(par), 0, arr, 2, arr[1]);
 	}
 
 	public string ExtractMessageParams(ref byte[] arr)
@@ -1325,11 +1325,7 @@ public class GameManager_SC : State_Controller
 	
 	public string GetTimeString(int minutes, int sec, int cents)
 	{
-		string s1 = minutes.ToStringLookup00();
-		string s2 = sec.ToStringLookup00();
-		string s3 = cents.ToStringLookup00();
-		
-		return s1 + ":" + s2 + ":" + s3;
+		return minutes.ToStringLookup00() + ":" + sec.ToStringLookup00() + ":" + cents.ToStringLookup00();
 	}
 	
 	public void GetTimeString2(int minutes, int sec, int cents)
@@ -1388,8 +1384,7 @@ public class GameManager_SC : State_Controller
     private void OnApplicationPause(bool pause)
     {
         
-        GameManager_SM.STATES gameState = (GameManager_SM.STATES)current_state;
-        if (gameState != GameManager_SM.STATES.RUN)
+        if ((GameManager_SM.STATES)current_state != GameManager_SM.STATES.RUN)
         {
             return;
         }

@@ -311,9 +311,6 @@ public class MainMenu_SC
         Player.GCMultiplayer = true;
         if (Player.isServer)
             instance.MPSendMessage("MPImTheServer", PlayGameServices.getLocalPlayerInfo().name);
-        else
-        {
-        }
     }
 
     private void OnDisconnectionFromRoom()
@@ -653,7 +650,7 @@ public class MainMenu_SC
             Player.Connected = false;
             DDebug.Log("Disconnessione!");
 
-            base.Get_Msg("disconnected", this);
+            Get_Msg("disconnected", this);
         }
 
     }
@@ -665,7 +662,7 @@ public class MainMenu_SC
             Player.Connected = false;
             DDebug.Log("Disconnessione!");
 
-            base.Get_Msg("disconnected", this);
+            Get_Msg("disconnected", this);
         }
     }
     #endregion

@@ -100,7 +100,7 @@ public class Resume_SC : State_Controller
 		int levelBananas = Player.LevelBananas(Player.SaveGame.CurrentLevel);
 		// Integer division, so with levelBananas 100 this is 25; the full 100 is paid only by the
 		// condition below.
-		int stdBanana = (int)(levelBananas/4);
+		int stdBanana = levelBananas/4;
 		int bossBonus=0;
 		
 		// Race positions are zero-based, so 2 means the top three and 0 means first place only.
@@ -127,13 +127,13 @@ public class Resume_SC : State_Controller
 		switch(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].RacePosition)
 		{
 			case 0:
-				bananaPosition = (int)(levelBananas / 2) + bossBonus;
+				bananaPosition = levelBananas / 2 + bossBonus;
 				break;
 			case 1:
-				bananaPosition = (int)(levelBananas / 5);
+				bananaPosition = levelBananas / 5;
 				break;
 			case 2:
-				bananaPosition = (int)(levelBananas / 10);
+				bananaPosition = levelBananas / 10;
 				break;
 			default:
 				bananaPosition =0;
@@ -146,7 +146,7 @@ public class Resume_SC : State_Controller
 		// An average below half of the scaled top speed gives 0, and the full scaled top speed
 		// gives the whole bonus of half the level value. A ratio of 0.75 on 100 gives 25.
 		float avgSpeedBonuys = Mathf.InverseLerp(0.5f, 1.0f, avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*GameManager_SC.SPEED_UNIT));
-		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonuys * (float) levelBananas * 0.5f) ;
+		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonuys * levelBananas * 0.5f) ;
 		
 		// A time record adds 30% more, so 100 gives 30.
 		bananaTarget = stdBanana + bananaPosition + bananaHit + bananaAvgSpeed + (timeRecord ? Mathf.FloorToInt(Player.LevelBananas(Player.SaveGame.CurrentLevel) *.3f) : 0);
@@ -167,10 +167,10 @@ public class Resume_SC : State_Controller
 			bananaPosition = levelBananas;
 			break;
 		case 1:
-			bananaPosition = (int)(levelBananas / 5);
+			bananaPosition = levelBananas / 5;
 			break;
 		case 2:
-			bananaPosition = (int)(levelBananas / 10);
+			bananaPosition = levelBananas / 10;
 			break;
 		default:
 			bananaPosition =0;
@@ -180,7 +180,7 @@ public class Resume_SC : State_Controller
 		int bananaHit = Mathf.FloorToInt(levelBananas * 0.05f *  Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].hitCars);
 
 		float avgSpeedBonus = Mathf.InverseLerp(0.5f, 1.0f,avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*GameManager_SC.SPEED_UNIT));
-		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonus * (float) levelBananas * 0.5f);
+		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonus * levelBananas * 0.5f);
 		
 		// Unlike single player, the level value is always added on top, and a win alone pays the
 		// full stdBanana.

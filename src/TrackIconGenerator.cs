@@ -60,7 +60,7 @@ public class TrackIconGenerator : MonoBehaviour
 
                     // A boss level earns a cup only for first place; other levels earn one for
                     // places 0 to 2.
-                    if(Player.BossList[i].BossPresent == true)
+                    if(Player.BossList[i].BossPresent)
                     {
                         if (Player.TrackPosition[i] == 0)
                         {
@@ -73,7 +73,7 @@ public class TrackIconGenerator : MonoBehaviour
                     }
                     
                 }
-                CupCounter.Text = (cupCount).ToStringLookup() + "/5";
+                CupCounter.Text = cupCount.ToStringLookup() + "/5";
                 CupCounter.UpdateText();
             }
 
@@ -126,7 +126,7 @@ public class TrackIconGenerator : MonoBehaviour
         
 
 
-        if (Player.LockedTracks[index] == true)
+        if (Player.LockedTracks[index])
         {
             col = Color.gray * .7f;
             col.a = 1;
@@ -145,7 +145,7 @@ public class TrackIconGenerator : MonoBehaviour
         else
         {
 
-            if(Player.BossList[level].BossPresent == true)
+            if(Player.BossList[level].BossPresent)
             {
                 rightCup = Player.TrackPosition[index] == 0;
             }
@@ -201,7 +201,7 @@ public class TrackIconGenerator : MonoBehaviour
         TrackLength.gameObject.SetActive(!Player.LockedTracks[index]);
         TimeText.gameObject.SetActive(!Player.LockedTracks[index]);
 
-        if (Player.LockedTracks[index] == true)
+        if (Player.LockedTracks[index])
         {
             col = Color.gray * .7f;
             col.a = 1;
@@ -227,7 +227,7 @@ public class TrackIconGenerator : MonoBehaviour
         }
         else
         {
-            if (Player.BossList[index].BossPresent == true)
+            if (Player.BossList[index].BossPresent)
             {
                 rightCup = Player.TrackPosition[index] == 0;
             }
