@@ -56,7 +56,7 @@ public class AchieView : MonoBehaviour{
 		
 		instance.Achi_bits = bits;
 		Dictionary<string,string>[] txt 	= DrakkarText.Tables[table];
-		Dictionary<string,string>[] txt2	= DrakkarText.Tables["Prizes"];
+		Dictionary<string,string>[] prizes	= DrakkarText.Tables["Prizes"];
 		
 		Dictionary<string,int> enumentry = new Dictionary<string,int>();
 		
@@ -85,7 +85,7 @@ public class AchieView : MonoBehaviour{
 		for (i = 0; i < len; i++) {
 			items[i] = (Instantiate(instance.Item) as GameObject).GetComponent<AchiItem>();
 			// The prize row is matched by the same index as the achievement row.
-			items[i].Setup(bits[AchiLookup[i]],txt[i]["<title>"],txt[i]["<desc>"],txt2[i]["<prize>"]);
+			items[i].Setup(bits[AchiLookup[i]],txt[i]["<title>"],txt[i]["<desc>"],prizes[i]["<prize>"]);
 			items[i]._transform.parent = instance.scroller;
 			// Stacks items downward by their own height; with height 2, item 3 sits at -6.
 			items[i]._transform.localPosition = Vector3.down * (i * items[i].renderer.bounds.size.y);

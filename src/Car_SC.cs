@@ -658,16 +658,16 @@ public class Car_SC : State_Controller
 	}
 	
 	private void AutoStraight() {
-		float sn = 0f;
+		float pathAngle = 0f;
 		if(!touchedControls)
 		{
 			// With no input the car turns back toward the path direction, by up to ±10 degrees
 			// times AutoSteering. An active shield triples this pull.
 			v3 = _transform.InverseTransformDirection(Builder.Path.Nodes[WheelSet.pathPosition.lastNode].forward);
 			v3.Normalize();
-			sn = Mathf.Asin(v3.x) * Mathf.Rad2Deg;
-			if(float.IsNaN(sn)) sn = 0f;
-			steering = Mathf.Clamp(sn, -10f, 10f);
+			pathAngle = Mathf.Asin(v3.x) * Mathf.Rad2Deg;
+			if(float.IsNaN(pathAngle)) pathAngle = 0f;
+			steering = Mathf.Clamp(pathAngle, -10f, 10f);
 			steering = steering * EngineConfig.AutoSteering * (currentShieldActive?3:1);
 		}
 		
@@ -685,11 +685,11 @@ public class Car_SC : State_Controller
 	public void DetectDamage () {
 		// The speed loss is truncated to an int. A drop of 2.9 counts as 2 and is not a hit; it
 		// must be 3 or more, and only after a trigger contact since the last hit.
-		int vel = (int)(oldVelocity - WheelSet.Velocity);
+		int speedLoss = (int)(oldVelocity - WheelSet.Velocity);
 		
 		// Check the speed loss
-		if(triggerCollisions>0 && vel > 2) {
-			Params.P1 = vel;
+		if(triggerCollisions>0 && speedLoss > 2) {
+			Params.P1 = speedLoss;
 			Get_Msg("hit", this);
 			triggerCollisions = 0;
 		}
@@ -875,13 +875,13 @@ public class Car_SC : State_Controller
 			Vector3 end;
 			builder.Path.GetPositionOnPath(ai.lastNode, ai.t, out end);
 			
-			Vector3 v3p3 = Builder.Path.Nodes[AIpPos.lastNode]._transform.right;
-			v3p3.x *= chasingPositionOffset;
-			v3p3.y *= chasingPositionOffset;
-			v3p3.z *= chasingPositionOffset;
-			end.x += v3p3.x;
-			end.y += v3p3.y;
-			end.z += v3p3.z;
+			Vector3 sideOffset = Builder.Path.Nodes[AIpPos.lastNode]._transform.right;
+			sideOffset.x *= chasingPositionOffset;
+			sideOffset.y *= chasingPositionOffset;
+			sideOffset.z *= chasingPositionOffset;
+			end.x += sideOffset.x;
+			end.y += sideOffset.y;
+			end.z += sideOffset.z;
 			Gizmos.DrawWireSphere(end, 0.5f);
 		}
 		
@@ -1104,27 +1104,27 @@ public class Car_SC : State_Controller
 		
 		if(Sensors.rayFL && Sensors.rayFR) 
 		{
-			float lerp, dif;
+			float pushScale, dif;
 			// When both front rays hit cars, the push is scaled to 0.1 and the method returns
 			// false, so normal path steering still runs after it.
-			lerp = Sensors.carFL && Sensors.carFR ? 0.1f : 1f;
+			pushScale = Sensors.carFL && Sensors.carFR ? 0.1f : 1f;
 			dif = Sensors.hitFL.distance - Sensors.hitFR.distance;
 			// The car steers away from the side whose front ray hits closer. The push grows as
 			// that hit gets nearer and as speed rises.
 			if(dif < 0) {
-				currentSteer+= Sensors.AvoidSensitivity * lerp * (1f-Sensors.hitFL.distance/Sensors.FrontLength + WheelSet.Velocity/(EngineConfig.MaxSpeed));
+				currentSteer+= Sensors.AvoidSensitivity * pushScale * (1f-Sensors.hitFL.distance/Sensors.FrontLength + WheelSet.Velocity/(EngineConfig.MaxSpeed));
 				// Braking for obstacles happens only after the first 300 units and never for a car
 				// in front.
 				WheelSet.breakingTorque = lengthFromStart > DONTAVOIDFOR && !Sensors.carFL;
 				if(Sensors.carFL) currentSteer = Mathf.Clamp(currentSteer, -4f, 4f);
-				return lerp==1;
+				return pushScale==1;
 			}
 			else 
 			{
-				currentSteer-= Sensors.AvoidSensitivity * lerp * (1f-Sensors.hitFR.distance/Sensors.FrontLength + WheelSet.Velocity/(EngineConfig.MaxSpeed));
+				currentSteer-= Sensors.AvoidSensitivity * pushScale * (1f-Sensors.hitFR.distance/Sensors.FrontLength + WheelSet.Velocity/(EngineConfig.MaxSpeed));
 				WheelSet.breakingTorque = lengthFromStart > DONTAVOIDFOR && !Sensors.carFR;
 				if(Sensors.carFR) currentSteer = Mathf.Clamp(currentSteer, -4f, 4f);
-				return lerp==1;
+				return pushScale==1;
 			}
 				
 		}
@@ -1249,15 +1249,15 @@ public class Car_SC : State_Controller
 				// car's offset so this car tries to overtake.
 				if(Car_SC.SortedCars[RacePosition-1].lengthFromStart -lengthFromStart < 8f)
 				{
-					float tt = -Mathf.Clamp(Car_SC.SortedCars[RacePosition-1].WheelSet.relativeDistanceFromPath, -2.8f, 2.8f);
+					float overtakeOffset = -Mathf.Clamp(Car_SC.SortedCars[RacePosition-1].WheelSet.relativeDistanceFromPath, -2.8f, 2.8f);
 					
-					if(Mathf.Abs(tt) < 1f) {
-						if(tt<=0) tt = Mathf.Clamp(tt, -2.8f, -1f);
-						else tt = Mathf.Clamp(tt, 1f, 2.8f);
+					if(Mathf.Abs(overtakeOffset) < 1f) {
+						if(overtakeOffset<=0) overtakeOffset = Mathf.Clamp(overtakeOffset, -2.8f, -1f);
+						else overtakeOffset = Mathf.Clamp(overtakeOffset, 1f, 2.8f);
 					}
-					else if(Mathf.Abs(tt)>1.8f) tt = 0;
+					else if(Mathf.Abs(overtakeOffset)>1.8f) overtakeOffset = 0;
 					
-					chasingPositionOffset = tt;
+					chasingPositionOffset = overtakeOffset;
 				}
 				
 				if(chasingPositionOffset!=0) 

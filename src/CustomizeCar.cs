@@ -684,7 +684,7 @@ public class CustomizeCar : MonoBehaviour
 		if( scrolling )
 			return;
 
-		float num = 0f;
+		float velocity = 0f;
 
 		// During the confirm sequence, the car eases toward a yaw of 246° and the camera toward
 		// finalCam. Input is ignored.
@@ -736,9 +736,9 @@ public class CustomizeCar : MonoBehaviour
 		if( rotating ) {
 			CarExpo.Rotate( 0f, 10f * Time.deltaTime, 0f );
 		} else {
-			// num is reset to 0 every frame, so SmoothDamp keeps no velocity between frames and
+			// velocity is reset to 0 every frame, so SmoothDamp keeps no velocity between frames and
 			// only eases v2 toward 0 within this frame.
-			v2.x = Mathf.SmoothDamp( v2.x, 0f, ref num, 0.1f );
+			v2.x = Mathf.SmoothDamp( v2.x, 0f, ref velocity, 0.1f );
 			CarExpo.Rotate( 0f, v2.x, 0f );
 		}
 	}

@@ -143,9 +143,9 @@ public class DrakkarConsole : MonoBehaviour
 	{
 		string result = string.Empty;
 		string[] sep = new string[] { "\n" };
-		string[] newstring = console.Split(sep, System.StringSplitOptions.RemoveEmptyEntries);
-		for (int i = Mathf.Max (0, newstring.Length - 8 - 1); i < newstring.Length; i++) {
-			result += newstring [i] + "\n";
+		string[] lines = str.Split(sep, System.StringSplitOptions.RemoveEmptyEntries);
+		for (int i = Mathf.Max (0, lines.Length - 8 - 1); i < lines.Length; i++) {
+			result += lines [i] + "\n";
 		}
 		return result;
 	}

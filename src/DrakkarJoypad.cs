@@ -522,12 +522,12 @@ public class DrakkarJoypad
 	{
 
 		float sign = Mathf.Sign(val);
-		float scaleddead = sign * dead;
+		float signedDead = sign * dead;
 		if (Mathf.Abs(val) < dead)
 			return 0;
 		// Multiplying by sign before Clamp01 makes the clamp act on the magnitude. Dividing by
 		// sign*(1-dead) then restores the sign.
-		return Mathf.Clamp01((val - scaleddead) * sign) / (sign * (1.0f - dead));
+		return Mathf.Clamp01((val - signedDead) * sign) / (sign * (1.0f - dead));
 	}
 
 	/// <summary>

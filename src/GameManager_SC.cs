@@ -519,7 +519,7 @@ public class GameManager_SC : State_Controller
 		int idx = 0; //index dell'array
 		int j = 0; //Posizione del possibile multiplayer
 		// Every car but the other player's: more than the three that the shared buffer holds.
-		int[] communicationBuffer = new int[CAR_DATA_BUFFER_SIZE * (CarsNumber - 1)];
+		int[] allCarsBuffer = new int[CAR_DATA_BUFFER_SIZE * (CarsNumber - 1)];
 
 		if (Car_SC.Cars == null || Car_SC.Cars.Length <= 0) return string.Empty;
 
@@ -527,23 +527,23 @@ public class GameManager_SC : State_Controller
 		{
 			if (j == 1) continue;
             Car_SC aCar = Car_SC.Cars[j];
-            communicationBuffer[idx * CAR_DATA_BUFFER_SIZE + 0] = EncodeFloat(aCar._transform.position.x + (aCar._rigidbody.velocity.x * MULTIPLAYER_CLIENT_WIFI_UPDATE_RATE));
-            communicationBuffer[idx * CAR_DATA_BUFFER_SIZE + 1] = EncodeFloat(aCar._transform.position.y + (aCar._rigidbody.velocity.y * MULTIPLAYER_CLIENT_WIFI_UPDATE_RATE));
-            communicationBuffer[idx * CAR_DATA_BUFFER_SIZE + 2] = EncodeFloat(aCar._transform.position.z + (aCar._rigidbody.velocity.z * MULTIPLAYER_CLIENT_WIFI_UPDATE_RATE));
+            allCarsBuffer[idx * CAR_DATA_BUFFER_SIZE + 0] = EncodeFloat(aCar._transform.position.x + (aCar._rigidbody.velocity.x * MULTIPLAYER_CLIENT_WIFI_UPDATE_RATE));
+            allCarsBuffer[idx * CAR_DATA_BUFFER_SIZE + 1] = EncodeFloat(aCar._transform.position.y + (aCar._rigidbody.velocity.y * MULTIPLAYER_CLIENT_WIFI_UPDATE_RATE));
+            allCarsBuffer[idx * CAR_DATA_BUFFER_SIZE + 2] = EncodeFloat(aCar._transform.position.z + (aCar._rigidbody.velocity.z * MULTIPLAYER_CLIENT_WIFI_UPDATE_RATE));
 
-			communicationBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 3] = EncodeFloat(aCar._transform.rotation.eulerAngles.x);
-			communicationBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 4] = EncodeFloat(aCar._transform.rotation.eulerAngles.y);
-			communicationBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 5] = EncodeFloat(aCar._transform.rotation.eulerAngles.z);
+			allCarsBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 3] = EncodeFloat(aCar._transform.rotation.eulerAngles.x);
+			allCarsBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 4] = EncodeFloat(aCar._transform.rotation.eulerAngles.y);
+			allCarsBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 5] = EncodeFloat(aCar._transform.rotation.eulerAngles.z);
 
-			communicationBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 6] = EncodeFloat(aCar.WheelSet.Velocity);
+			allCarsBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 6] = EncodeFloat(aCar.WheelSet.Velocity);
 
-			communicationBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 7] = EncodeFloat(aCar.steering);
+			allCarsBuffer[(idx * CAR_DATA_BUFFER_SIZE) + 7] = EncodeFloat(aCar.steering);
 			
 			
 			idx++;
 		}
 		
-		return IntArray.ToString(communicationBuffer);
+		return IntArray.ToString(allCarsBuffer);
 	}
 
 

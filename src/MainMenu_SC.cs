@@ -258,7 +258,7 @@ public class MainMenu_SC
     {
     }
 
-    public void GPGAuthenticaticate()
+    public void GPGAuthenticate()
     {
         
 
@@ -546,22 +546,22 @@ public class MainMenu_SC
         a_par = new string[] { par.Substring(0, cut), par.Substring(cut + 1) };
         IntArray.FromString(a_par[1], ref customizationBuffer);
 
-        int num = customizationBuffer[8];
+        int runnerIndex = customizationBuffer[8];
 
-        if (num < 0 || num >= Player.RunnersCustom.Length)
+        if (runnerIndex < 0 || runnerIndex >= Player.RunnersCustom.Length)
             return;
 
-        Player.RunnersCustom[num].Name = a_par[0];
-        Player.RunnersCustom[num].CarType = customizationBuffer[0];
-        Player.RunnersCustom[num].Model = customizationBuffer[1];
-        Player.RunnersCustom[num].WheelSet = customizationBuffer[2];
-        Player.RunnersCustom[num].Skin = customizationBuffer[3];
-        Player.RunnersCustom[num].Pearl = customizationBuffer[4] == 1;
-        Player.RunnersCustom[num].MonkeyProp = customizationBuffer[5];
-        Player.RunnersCustom[num].Color1 = customizationBuffer[6];
-        Player.RunnersCustom[num].Color2 = customizationBuffer[7];
+        Player.RunnersCustom[runnerIndex].Name = a_par[0];
+        Player.RunnersCustom[runnerIndex].CarType = customizationBuffer[0];
+        Player.RunnersCustom[runnerIndex].Model = customizationBuffer[1];
+        Player.RunnersCustom[runnerIndex].WheelSet = customizationBuffer[2];
+        Player.RunnersCustom[runnerIndex].Skin = customizationBuffer[3];
+        Player.RunnersCustom[runnerIndex].Pearl = customizationBuffer[4] == 1;
+        Player.RunnersCustom[runnerIndex].MonkeyProp = customizationBuffer[5];
+        Player.RunnersCustom[runnerIndex].Color1 = customizationBuffer[6];
+        Player.RunnersCustom[runnerIndex].Color2 = customizationBuffer[7];
 
-        DDebug.Log("RECEIVED RUNNER DATA: " + num);
+        DDebug.Log("RECEIVED RUNNER DATA: " + runnerIndex);
     }
 
     [RPC]

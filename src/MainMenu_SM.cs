@@ -74,7 +74,7 @@ public class MainMenu_SM : StateMachine
 		Player.Init();
 		DrakkarJoypad.StartCheckingForController(mm, mm);
 		mm.NView = GetComponent<NetworkView>();
-		mm.GPGAuthenticaticate();
+		mm.GPGAuthenticate();
 		if (Player.Multiplayer) EndMatch();
 
 		menuGUI = mm.MainMenuGroup.GetComponent<DrakkarGUI>();

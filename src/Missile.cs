@@ -102,8 +102,8 @@ public class Missile : MonoBehaviour {
 		
 		if(!sender.IsPolePosition())
 		{
-			Car_SC temp = sender.GetNextCar();
-			if(temp.stalled)
+			Car_SC nextCar = sender.GetNextCar();
+			if(nextCar.stalled)
 				enemyRail = Model.localPosition.x;
 			else
 				enemyRail = sender.GetNextCar().WheelSet.relativeDistanceFromPath;

@@ -15,7 +15,7 @@ public class MissileHead : MonoBehaviour {
 	private ParticleSystem _particles;
 	private Impact missImp;
 	private float trailTime;
-	private float partNum;
+	private float emissionRate;
 	private Transform _transform;
 	
 	void Awake()
@@ -26,7 +26,7 @@ public class MissileHead : MonoBehaviour {
 		// Original trail time and emission are kept so a pooled missile can restore them after
 		// ClearFX zeroes them.
 		trailTime = _trail.time;
-		partNum = _particles.emissionRate;
+		emissionRate = _particles.emissionRate;
 	}
 	
 	public void ClearFX()
@@ -42,7 +42,7 @@ public class MissileHead : MonoBehaviour {
 		// Emission returns after a short delay so particles do not appear at the previous position
 		// on reuse.
 		Tweener.DelayCall(this, delegate(float t) {
-			_particles.emissionRate = partNum;
+			_particles.emissionRate = emissionRate;
 		}, 0.1f);
 	}
 	

@@ -145,8 +145,8 @@ public class Resume_SC : State_Controller
 
 		// An average below half of the scaled top speed gives 0, and the full scaled top speed
 		// gives the whole bonus of half the level value. A ratio of 0.75 on 100 gives 25.
-		float avgSpeedBonuys = Mathf.InverseLerp(0.5f, 1.0f, avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*GameManager_SC.SPEED_UNIT));
-		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonuys * levelBananas * 0.5f) ;
+		float avgSpeedBonus = Mathf.InverseLerp(0.5f, 1.0f, avgSpeed/(Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].WheelSet.maxVelocity*GameManager_SC.SPEED_UNIT));
+		int bananaAvgSpeed  = Mathf.FloorToInt(avgSpeedBonus * levelBananas * 0.5f) ;
 		
 		// A time record adds 30% more, so 100 gives 30.
 		bananaTarget = stdBanana + bananaPosition + bananaHit + bananaAvgSpeed + (timeRecord ? Mathf.FloorToInt(Player.LevelBananas(Player.SaveGame.CurrentLevel) *.3f) : 0);

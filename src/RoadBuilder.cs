@@ -13,10 +13,7 @@ public class RoadBuilder : MonoBehaviour
 	public static RoadBuilder instance;
 	public static int propCreateCounter;
 	public static int multiplayerBonusType;
-	/// <summary>
-	/// The name reads like a count but the field is a bool. It is only reset to false here.
-	/// </summary>
-	public static bool multiplayerBonusNumber;
+	public static bool multiplayerMaxBonuses;
 	
 	[HideInInspector]public Transform[] StartPoints=new Transform[6];
 	public TrackDescriptor CreateFromFile;
@@ -872,7 +869,7 @@ public class RoadBuilder : MonoBehaviour
 		if(Player.Multiplayer)
 		{
 			multiplayerBonusType=0;
-			multiplayerBonusNumber=false;
+			multiplayerMaxBonuses=false;
 			// Multiplayer uses a fixed gap of 6 instead of the random range.
 			skipChunks=6;
 		}

@@ -64,8 +64,8 @@ public class RoadChunk : MonoBehaviour
 	{
 		if(settings.Bonuses.Length==0 || BonusPlaces.Length==0) return;
 		bool mp=Player.Multiplayer;
-		int n=mp?(RoadBuilder.multiplayerBonusNumber?settings.MaxBonusesPerChunk:settings.MinBonusesPerChunk):Random.Range(settings.MinBonusesPerChunk,settings.MaxBonusesPerChunk+1);
-		RoadBuilder.multiplayerBonusNumber=!RoadBuilder.multiplayerBonusNumber;
+		int n=mp?(RoadBuilder.multiplayerMaxBonuses?settings.MaxBonusesPerChunk:settings.MinBonusesPerChunk):Random.Range(settings.MinBonusesPerChunk,settings.MaxBonusesPerChunk+1);
+		RoadBuilder.multiplayerMaxBonuses=!RoadBuilder.multiplayerMaxBonuses;
 		int first=mp?0:Random.Range(0,BonusPlaces.Length);
 		for(int i=0;i<n && i<BonusPlaces.Length;i++)
 		{
