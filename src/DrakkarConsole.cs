@@ -38,7 +38,7 @@ public class DrakkarConsole : MonoBehaviour
 
 	public static void Clear()
 	{
-		// Every public entry point returns early outside debug builds.
+		// Like Show, Hide and Expose, this returns early outside debug builds.
 		if (!Debug.isDebugBuild) {
 			return;
 		}
